@@ -1,0 +1,10 @@
+namespace SpaceClaimAddIn
+{
+  enum ConflictResolution
+  {
+    RemoveLocalCopy,
+    UploadToServer,
+    OverwriteLocalCopy,
+    UpdateWithLocalVersion
+  }
+}

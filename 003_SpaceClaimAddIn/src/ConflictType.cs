@@ -1,0 +1,8 @@
+namespace SpaceClaimAddIn
+{
+	enum ConflictType
+	{
+    FileIsAbsentOnServer,
+    LocalVersionIsNewer
+  }
+}

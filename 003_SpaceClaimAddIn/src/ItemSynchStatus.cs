@@ -1,0 +1,10 @@
+namespace SpaceClaimAddIn
+{
+  enum ItemSynchStatus
+  {
+    SuccessUploaded,
+    SuccessDeleted,
+    SuccessDownloaded,
+    Warning
+  }
+}

@@ -1,0 +1,10 @@
+namespace SpaceClaimAddIn
+{
+  enum OverallSynchResult
+  {
+    CompleteSuccess,
+    PartialSuccess,
+    Cancelled,
+    Failed
+  }
+}

@@ -1,0 +1,10 @@
+namespace SpaceClaimAddIn.Server
+{
+  enum AccessType
+  {
+    Online,
+    Offline,
+    NotOnServer,
+    NotInDraftFolder
+  }
+}

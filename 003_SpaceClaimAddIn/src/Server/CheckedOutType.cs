@@ -1,0 +1,9 @@
+namespace SpaceClaimAddIn.Server
+{
+  enum CheckedOutType
+  {
+    NotCheckedOut,
+    CheckedOutByYou,
+    CheckedOutByOther
+  }
+}

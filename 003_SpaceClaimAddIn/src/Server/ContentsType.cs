@@ -1,0 +1,9 @@
+namespace SpaceClaimAddIn.Server
+{
+  enum ContentsType
+  {
+    Indefinite,
+    Assembly,
+    Part
+  }
+}

@@ -1,0 +1,10 @@
+namespace SpaceClaimAddIn.Server
+{
+  enum VersionType
+  {
+    LatestVersion,
+    ServerIsNewer,
+    LocalIsNewer,
+    NoLocalCopy
+  }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace SpaceClaimAddIn.Server
+{
+  enum ePropertyType
+  {
+    Bool,
+    Int,
+    Double,
+    String,
+    DateTime
+  }
+}

@@ -1,0 +1,10 @@
+namespace SpaceClaimAddIn.Server
+{
+  enum eServerStatus
+  {
+    Connected,
+    NotConnected,
+    Connecting,
+    Failed
+  }
+}

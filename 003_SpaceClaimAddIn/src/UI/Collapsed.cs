@@ -1,0 +1,5 @@
+namespace SpaceClaimAddIn.UI
+{
+
+  delegate void CollapsedEventHandler(object sender, CollapsedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace SpaceClaimAddIn.UI
+{
+  delegate void CollapsingEventHandler(object sender, CollapsingEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace SpaceClaimAddIn.UI
+{
+	public delegate void ExpandBoxClickedHandler(bool state);
+}

@@ -1,0 +1,4 @@
+namespace SpaceClaimAddIn.UI
+{
+  delegate void ExpandedEventHandler(object sender, ExpandedEventArgs e);
+}

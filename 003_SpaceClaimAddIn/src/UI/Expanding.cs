@@ -1,0 +1,4 @@
+namespace SpaceClaimAddIn.UI
+{
+  delegate void ExpandingEventHandler(object sender, ExpandingEventArgs e);
+}

@@ -1,0 +1,8 @@
+namespace SpaceClaimAddIn.UI
+{
+  enum WorkSpaceFormType
+  {
+    Open,
+    Save
+  }
+}

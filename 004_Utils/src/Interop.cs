@@ -1,0 +1,43 @@
+/*
+ * Converts between managed values and raw native forms: ANSI strings held at 32-bit addresses, and
+ * DateTime values split into the two 32-bit halves of a FILETIME.
+ */
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+
+namespace Utils
+{
+    public static class Interop
+    {
+        public static string ExtractString(System.Int32 ptr)
+        {
+            return Marshal.PtrToStringAnsi(new IntPtr(ptr));
+        }
+
+        public static Int32 PackString(string str)
+        {
+            // Allocates unmanaged memory with StringToHGlobalAnsi and returns its address as
+            // Int32; the caller owns freeing it.
+            return (Marshal.StringToHGlobalAnsi(str)).ToInt32();
+        }
+
+        public static System.Runtime.InteropServices.ComTypes.FILETIME ToFILETIME(this DateTime date)
+        {
+            System.Runtime.InteropServices.ComTypes.FILETIME result;
+            long hFT = date.ToFileTime();
+            // The low 32 bits go to dwLowDateTime and the upper 32 bits to dwHighDateTime.
+            result.dwLowDateTime = (int)(hFT & 0xFFFFFFFF);
+            result.dwHighDateTime = (int)(hFT >> 32);
+            return result;
+        }
+
+        public static DateTime ToDateTime(this System.Runtime.InteropServices.ComTypes.FILETIME fileTime)
+        {
+            // The low half is cast to uint first, so a value with its top bit set, such as
+            // 0x80000000, adds 2147483648 rather than a negative number.
+            long hFT2 = (((long)fileTime.dwHighDateTime) << 32) + (uint)fileTime.dwLowDateTime;
+            return DateTime.FromFileTime(hFT2);
+        }
+    }
+}
