@@ -1,0 +1,10 @@
+namespace Utils.SpaceClaimDocument
+{
+    public enum scCustomPropertyType
+    {
+        Text,
+        Bool,
+        Number,
+        Date
+    }
+}
