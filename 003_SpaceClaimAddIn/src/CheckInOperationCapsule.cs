@@ -53,7 +53,7 @@ namespace SpaceClaimAddIn
                     throw new ServerNotFoundException();
                 }
 
-                if (Addin.ActiveServer.Status != EServerStatus.Connected)
+                if (Addin.ActiveServer.Status != eServerStatus.Connected)
                 {
                     throw new ServerNotConnectedException();
                 }
@@ -81,7 +81,7 @@ namespace SpaceClaimAddIn
 
                 waitDialog.Stop();
 
-                if (refDialog.ShowDialog(Application.MainWindow) == DialogResult.OK)
+                if (refDialog.ShowDialog(SpaceClaim.Api.V9.Application.MainWindow) == DialogResult.OK)
                 {
                     string comments = refDialog.GetComments();
                     waitDialog.Start();

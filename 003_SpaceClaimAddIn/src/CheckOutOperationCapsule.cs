@@ -35,7 +35,7 @@ namespace SpaceClaimAddIn
                 {
                     throw new ServerNotFoundException();
                 }
-                if (Addin.ActiveServer.Status != ConnectionStatus.Connected)
+                if (Addin.ActiveServer.Status != eServerStatus.Connected)
                 {
                     throw new ServerNotConnectedException();
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reactive.Linq;
 using SpaceClaim.Api.V9;
 using SpaceClaim.Api.V9.Extensibility;
 using SpaceClaim.Api.V9.Geometry;

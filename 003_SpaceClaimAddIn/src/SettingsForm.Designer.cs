@@ -303,7 +303,7 @@ namespace SpaceClaimAddIn
 
                 newServer.Connect(credential);
 
-                if (newServer.Status == ServerStatus.Connected)
+                if (newServer.Status == eServerStatus.Connected)
                 {
                     MessageBox.Show(String.Format(Properties.Resources.SettingsForm_ConnectedToServer, newServer.Name),
                            newServer.Name,

@@ -24,7 +24,7 @@ namespace SpaceClaimAddIn {
         /// <returns></returns>
         public bool IsConnected() {
             if (Addin.ActiveServer != null) {
-                if (Addin.ActiveServer.Status == ServerStatus.Activated) {
+                if (Addin.ActiveServer.Status == eServerStatus.Connected) {
                     var spServer = Addin.ActiveServer as spServer;
                     if (spServer != null) {
                         mClientContext = spServer.Context;

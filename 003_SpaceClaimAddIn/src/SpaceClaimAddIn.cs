@@ -14,8 +14,8 @@ namespace SpaceClaimAddIn
     using SpaceClaim.Api.V9.Geometry;
     using SpaceClaim.Api.V9.Modeler;
 
-    using SpaceClaimAddIn.Server;
-    using SpaceClaimAddIn.UI;
+    using global::SpaceClaimAddIn.Server;
+    using global::SpaceClaimAddIn.UI;
     #endregion
     [ComVisible(false)]
     public class SpaceClaimAddIn : AddIn, IExtensibility, IRibbonExtensibility, ICommandExtensibility
@@ -301,7 +301,7 @@ namespace SpaceClaimAddIn
             mConnectingToServer = true;
             mConnectCmd.IsEnabled = false;
 
-            Observable.FromEvent<Action<IServer>, EventArgs>(
+            Observable.FromEventPattern<Action<IServer>, EventArgs>(
                 eh => (server) =>
                 {
                     eh(server, new EventArgs());
@@ -422,7 +422,7 @@ namespace SpaceClaimAddIn
         }
         private void updateCheckOutCmd(Document activeDocument, IServer activeServer, IFileStatus status)
         {
-            if (status.Access == AccessType.Online && status.CheckedOut == CheckedOutType.None)
+            if (status.Access == AccessType.Online && status.CheckedOut == CheckedOutType.NotCheckedOut)
                 mCheckOutCmd.IsEnabled = true;
             else
                 mCheckOutCmd.IsEnabled = false;

@@ -122,7 +122,7 @@ namespace SpaceClaimAddIn
          {
             // Throwing here lands in the dedicated catch, which shows a not-connected warning
             // instead of the failure report.
-            if (ActiveServer == null || ActiveServer.Status != ServerStatus.Registered)
+            if (ActiveServer == null || ActiveServer.Status != eServerStatus.Connected)
                throw new ServerNotConnectedException();
             // Context data holds a folder name relative to the draft folder, and empty means the
             // whole draft folder; for example, "Parts" becomes DraftFolder\Parts.
@@ -462,7 +462,7 @@ namespace SpaceClaimAddIn
                   conflicts.Add(new Conflict(commonItemsStatus.Key, ConflictType.LocalVersionIsNewer));
                   serverItems.Remove(commonItemsStatus.Key);
                }
-               else if (File.Exists(commonItemsStatus.Key) && commonItemsStatus.Value.Version == VersionType.IdenticalToLocal)
+               else if (File.Exists(commonItemsStatus.Key) && commonItemsStatus.Value.Version == VersionType.LatestVersion)
                {
                   // Identical copies need no transfer.
                   serverItems.Remove(commonItemsStatus.Key);

@@ -6,7 +6,7 @@ using SpaceClaimAddIn.Server;
 using SpaceClaimAddIn.UI;
 using Utils;
 using Utils.SpaceClaimDocument;
-using DocumentHelper = Utils.SpaceClaimDocument.DocumentHelper;
+using DocumentHelper = SpaceClaimAddIn.DocumentHelper;
 using FileStatus = SpaceClaimAddIn.Server.SharePoint.FileStatus;
 
 namespace SpaceClaimAddIn
@@ -167,7 +167,7 @@ namespace SpaceClaimAddIn
                 }
                 else
                 {
-                    if ((data.Value.FileStatus.Access == AccessType.OK) && (data.Value.FileStatus.Version == VersionType.Ok))
+                    if ((data.Value.FileStatus.Access == AccessType.Online) && (data.Value.FileStatus.Version == VersionType.LatestVersion))
                     {
 
                         foreach (Window w in DocumentHelper.GetWindowsByLocalPath(file.GetLocalPath()))
@@ -233,7 +233,7 @@ namespace SpaceClaimAddIn
                 {
                     if (data.Value.FileStatus.CheckedOut == CheckedOutType.CheckedOutByOther)
                         data.Value.Status.Message += ". " + string.Format(Resources.OpenFromSP_CheckedOutByOther, file.Status.LockedBy);
-                    if (data.Value.FileStatus.Version == VersionType.Ok)
+                    if (data.Value.FileStatus.Version == VersionType.LatestVersion)
                         data.Value.Status.Message += ". " + Resources.OpenFromSP_LatestVersion;
                     if (data.Value.FileStatus.Version == VersionType.ServerIsNewer)
                         data.Value.Status.Message += ". " + Resources.OpenFromSP_ServerIsNewer;
@@ -384,22 +384,22 @@ namespace SpaceClaimAddIn
                     }
                     break;
                 case ReferencesDlg.ReferencesDialogType.CheckIn:
-                    if (status.Access == AccessType.OK)
+                    if (status.Access == AccessType.Online)
                     {
                         if (status.CheckedOut == CheckedOutType.CheckedOutByOther)
                         {
                             warning = string.Format(Resources.CheckIn_CheckOutByAnother, status.LockedBy);
                         }
-                        else if (status.CheckedOut == CheckedOutType.Ok)
+                        else if (status.CheckedOut == CheckedOutType.NotCheckedOut)
                         {
                             warning = Resources.CheckIn_NotCheckedOut;
                         }
                     }
                     break;
                 case ReferencesDlg.ReferencesDialogType.UndoCheckOut:
-                    if (status.Access == AccessType.OK)
+                    if (status.Access == AccessType.Online)
                     {
-                        if (status.CheckedOut == CheckedOutType.Ok)
+                        if (status.CheckedOut == CheckedOutType.NotCheckedOut)
                         {
                             warning = Resources.DiscardCheckOut_NotCheckedOut;
                         }
@@ -414,9 +414,9 @@ namespace SpaceClaimAddIn
                     }
                 break;
                 case ReferencesDlg.ReferencesDialogType.GetLatestVersion:
-                    if (status.Access == AccessType.OK)
+                    if (status.Access == AccessType.Online)
                     {
-                        if (status.Version == VersionType.Ok)
+                        if (status.Version == VersionType.LatestVersion)
                         {
                             warning = Resources.GetLatestVersion_AlreadyLatest;
                         }
@@ -427,26 +427,26 @@ namespace SpaceClaimAddIn
                     }
                     break;
                 case ReferencesDlg.ReferencesDialogType.OpenFrom:
-                    if (status.Access != AccessType.OK)
+                    if (status.Access != AccessType.Online)
                     {
                         warning = Resources.OpenFromSP_FileNotInVault;
                     }
                     break;
                     // Access OK mean that file in target location
                 case ReferencesDlg.ReferencesDialogType.SaveTo:
-                    if (status.Access == AccessType.OK && status.Version == VersionType.NoLocalCopy)
+                    if (status.Access == AccessType.Online && status.Version == VersionType.NoLocalCopy)
                     {
                         warning = Resources.CheckIn_NoLocalCopy;
                     }
                     break;
                 case ReferencesDlg.ReferencesDialogType.Upload:
-                    if (status.Access == AccessType.OK)
+                    if (status.Access == AccessType.Online)
                     {
                         if (status.CheckedOut == CheckedOutType.CheckedOutByOther)
                         {
                             return string.Format(Resources.DiscardCheckOut_CheckOutByAnother, status.LockedBy);
                         }
-                        if (status.Version == VersionType.Ok)
+                        if (status.Version == VersionType.LatestVersion)
                         {
                             warning = Resources.GetLatestVersion_AlreadyLatest;
                         }
@@ -469,7 +469,7 @@ namespace SpaceClaimAddIn
 
         private static void setWarningForSaveTo(TreeData data)
         {
-            if (data.Value.NewLocationFileStatus.Access == AccessType.OK &&
+            if (data.Value.NewLocationFileStatus.Access == AccessType.Online &&
                 data.Value.NewLocationFileStatus.CheckedOut == CheckedOutType.CheckedOutByOther)
             {
                 data.Value.Status.Message = string.Format(Resources.CheckIn_CheckOutByAnother, data.Value.NewLocationFileStatus.LockedBy);
@@ -477,8 +477,8 @@ namespace SpaceClaimAddIn
             }
 
             if (data.Value.Upload != null && data.Value.RemoveLocalCopy != null && data.Value.RetainCheckout != null
-                && data.Value.NewLocationFileStatus.Access == AccessType.OK &&
-                data.Value.NewLocationFileStatus.CheckedOut == CheckedOutType.Ok)
+                && data.Value.NewLocationFileStatus.Access == AccessType.Online &&
+                data.Value.NewLocationFileStatus.CheckedOut == CheckedOutType.NotCheckedOut)
             {
                 data.Value.Status.Message = Resources.CheckIn_NotCheckedOut;
                 data.Value.Status.IsWarning = true;
@@ -668,7 +668,7 @@ namespace SpaceClaimAddIn
             data.Value.RemoveLocalCopy = new CheckedStateValue();
             data.Value.RemoveLocalCopy.Checked = false;
             data.Value.RemoveLocalCopy.Enabled = !data.Value.Status.IsWarning;
-            if (!data.Value.Status.IsWarning && data.Value.FileStatus.Access == AccessType.OK && data.Value.FileStatus.Version == VersionType.NoLocalCopy)
+            if (!data.Value.Status.IsWarning && data.Value.FileStatus.Access == AccessType.Online && data.Value.FileStatus.Version == VersionType.NoLocalCopy)
             {
                 data.Value.Status.Message = Resources.CheckIn_NoLocalCopy;
                 data.Value.Upload.Checked = false;
@@ -723,7 +723,7 @@ namespace SpaceClaimAddIn
             data.Value.Download.Checked = false;
             data.Value.Download.Enabled = !data.Value.Status.IsWarning;
 
-            if (!data.Value.Status.IsWarning && data.Value.FileStatus.Access == AccessType.OK && data.Value.FileStatus.Version ==VersionType.NoLocalCopy)
+            if (!data.Value.Status.IsWarning && data.Value.FileStatus.Access == AccessType.Online && data.Value.FileStatus.Version ==VersionType.NoLocalCopy)
             {
                 data.Value.Status.Message += ". " + Resources.CheckIn_NoLocalCopy;
                 data.Value.Download.Checked = true;
@@ -818,7 +818,7 @@ namespace SpaceClaimAddIn
             }
             else
             {
-                if ((data.Value.FileStatus.Access == AccessType.OK) && (data.Value.FileStatus.Version == VersionType.Ok)) { 
+                if ((data.Value.FileStatus.Access == AccessType.Online) && (data.Value.FileStatus.Version == VersionType.LatestVersion)) { 
 
                     if (doc.IsModified)
                     {

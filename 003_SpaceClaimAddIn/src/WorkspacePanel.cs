@@ -207,7 +207,7 @@ namespace SpaceClaimAddIn {
 					toReturn = Properties.Resources.CheckOutStatusImg;
 				else if(status.CheckedOut == Server.CheckedOutType.CheckedOutByOther)
 					toReturn = Properties.Resources.CheckOutByOtherImg;
-				else if(status.Version == Server.VersionType.ObsoleteVersion ||
+				else if(status.Version == Server.VersionType.ServerIsNewer ||
 				        isDocumentModified(filePath))
 					toReturn = Properties.Resources.ObsoleteVerStatusImg;
 				else toReturn = Properties.Resources.LatestVerStatusImg;

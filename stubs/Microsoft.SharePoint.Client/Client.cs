@@ -264,6 +264,7 @@ namespace Microsoft.SharePoint.Client
             ServerRelativeUrl = serverRelativeUrl.TrimEnd('/');
         }
 
+        public ClientContext Context { get { return mContext; } }
         public string ServerRelativeUrl { get; private set; }
         public string Name { get { return ServerRelativeUrl.Substring(ServerRelativeUrl.LastIndexOf('/') + 1); } }
 

@@ -24,7 +24,7 @@ namespace SpaceClaimAddIn.Server
         {
             var relativeUrl = folder.RelativeUrl;
             relativeUrl = relativeUrl.Replace("%20", " ");
-            relativeUrl = relativeUrl.Replace('/', '\\');
+            relativeUrl = relativeUrl.Replace('/', Path.DirectorySeparatorChar);
             return GetSettings(folder.Server).DraftFolder.MakeEndWithSeparator(true) + relativeUrl.MakeStartWithSeparator(false);
         }
 
@@ -32,7 +32,7 @@ namespace SpaceClaimAddIn.Server
         {
             var relativeUrl = file.RelativeUrl;
             relativeUrl = relativeUrl.Replace("%20", " ");
-            relativeUrl = relativeUrl.Replace('/', '\\');
+            relativeUrl = relativeUrl.Replace('/', Path.DirectorySeparatorChar);
             return GetSettings(file.Server).DraftFolder.MakeEndWithSeparator(true) + relativeUrl.MakeStartWithSeparator(false);
         }
 
@@ -45,7 +45,7 @@ namespace SpaceClaimAddIn.Server
 
         public static string RelativeUrlToLocalPath(this IServer server, string relativeUrl)
         {
-            var localPath = relativeUrl.Replace("/", "\\").MakeStartWithSeparator(false);
+            var localPath = relativeUrl.Replace('/', Path.DirectorySeparatorChar).MakeStartWithSeparator(false);
             localPath = server.GetLocalPath().MakeEndWithSeparator(true) + localPath;
             return localPath;
         }

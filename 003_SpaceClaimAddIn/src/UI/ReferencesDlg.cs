@@ -5,11 +5,11 @@ namespace SpaceClaimAddIn.UI
 
     using Utils;
 
-    using SpaceClaimAddIn.Properties;
+    using global::SpaceClaimAddIn.Properties;
     using System.Drawing;
     using System.Linq;
     using System.ComponentModel;
-    using SpaceClaimAddIn.Server;
+    using global::SpaceClaimAddIn.Server;
 
     /// <summary>
     /// References dialog for check in, out etc.

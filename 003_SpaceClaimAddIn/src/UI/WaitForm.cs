@@ -44,7 +44,7 @@ public class WaitForm : Form
         // The button is disabled and its text changed, so a second press cannot happen while the
         // caller notices the flag.
         IsCanceled = true;
-        mCancelButton.Text = SpaceClaimAddIn.Properties.Resources
+        mCancelButton.Text = global::SpaceClaimAddIn.Properties.Resources
                                                    .WaitDialog_Button_Cancelling;
         mCancelButton.Enabled = false;
     }

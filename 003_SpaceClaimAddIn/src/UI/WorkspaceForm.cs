@@ -577,7 +577,7 @@ namespace SpaceClaimAddIn.UI
         /// </summary>
         private void UpdateSynchAllButton()
         {
-            if (ResultServer != null && ResultServer.Status == ServerStatus.Online)
+            if (ResultServer != null && ResultServer.Status == eServerStatus.Connected)
             {
                 mSyncAll_btn.Enabled = true;
             }
@@ -648,7 +648,7 @@ namespace SpaceClaimAddIn.UI
             {
                 if (server != null)
                 {
-                    while (server.Status != ServerStatus.Online)
+                    while (server.Status != eServerStatus.Connected)
                     {
                         Addin.Vault.ConnectToServer(server);
                     }

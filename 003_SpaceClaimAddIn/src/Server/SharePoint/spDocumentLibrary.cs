@@ -13,6 +13,12 @@ namespace SpaceClaimAddIn.Server.SharePoint
 
     internal class spDocumentLibrary : IFolder
     {
+        public spDocumentLibrary(spServer server, SharePoint.List list)
+        {
+            ServerSP = server;
+            List = list;
+        }
+
         public spServer ServerSP
         {
             get { return mServer; }

@@ -133,6 +133,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
 
         public IFile[] Dependencies
         {
+            get { return getDependencies(); }
             set
             {
                 if (value != null)
@@ -200,7 +201,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
 
         public void UpdateDependency(IFile[] depedencyFiles, ContentsType type)
         {
-            if (Server.Status != ConnectionStatus.Connected)
+            if (Server.Status != eServerStatus.Connected)
             {
                 throw new ServerNotConnectedException();
             }
@@ -210,7 +211,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
 
         public void CheckOut()
         {
-            if (Server.Status != ConnectionStatus.Connected)
+            if (Server.Status != eServerStatus.Connected)
             {
                 throw new ServerNotConnectedException();
             }
@@ -221,7 +222,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
 
         public void DiscardCheckOut()
         {
-            if (Server.Status != ConnectionStatus.Connected)
+            if (Server.Status != eServerStatus.Connected)
             {
                 throw new ServerNotConnectedException();
             }
