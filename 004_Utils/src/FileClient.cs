@@ -35,8 +35,8 @@ namespace Utils
         {
             // Prompting is on, and no parent window is passed on, so the prompt falls back to the
             // foreground window.
-            Stream source = OpenFile(location, true);
-            SaveFile(source, savePath);
+            using (Stream source = OpenFile(location, true))
+                SaveFile(source, savePath);
         }
 
         public Stream OpenFile(string location, bool promptForCredetials = false, IntPtr? parentWindow = null)
@@ -93,7 +93,11 @@ namespace Utils
                 // Only a message containing (401) counts as rejected credentials and returns null;
                 // any other web error becomes SourceFileNotFoundException.
                 if (we.Message.Contains("(401)"))
+                {
+                    if (we.Response != null)
+                        we.Response.Close();
                     return null;
+                }
                 else
                     throw new SourceFileNotFoundException(we.Message, we);
             }

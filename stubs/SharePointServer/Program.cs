@@ -92,6 +92,7 @@ namespace SharePointServer
         static void handle(HttpListenerContext context)
         {
             var response = context.Response;
+            response.KeepAlive = false;
             try
             {
                 var user = authenticate(context.Request);

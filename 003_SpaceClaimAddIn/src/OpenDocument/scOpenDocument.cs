@@ -293,7 +293,7 @@ namespace SpaceClaimAddIn.OpenDocument
                 Log.Trace("Running Process");
                 var process = new ProcessStartInfo();
                 process.CreateNoWindow = true;
-                process.FileName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).MakeEndWithSeparator() + EXE_NAME;
+                process.FileName = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath).MakeEndWithSeparator() + EXE_NAME;
                 process.Arguments = "\"" + (sourceFile ?? string.Empty).Replace("\"", string.Empty) + "\"";
                 process.Arguments += " " + ieWindowHandle.ToInt32();
                 if (mScStarter != null && !mScStarter.HasExited)
