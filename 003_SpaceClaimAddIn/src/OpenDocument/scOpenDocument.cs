@@ -64,6 +64,8 @@ namespace SpaceClaimAddIn.OpenDocument
             var settings = AddinSettings.LoadSettings();
             if (string.IsNullOrEmpty(localDir))
                 localDir = getDestinationDir(sourceLocation, settings, fileClient, ieWindow);
+            else if (settings.ServersSettings[sourceLink.ServerName] != null)
+                fileClient.AddCredentials(settings.ServersSettings[sourceLink.ServerName].Credential);
 
             string localFilePath = localDir + sourceLink.FileName;
             mWorkingRoot = getWorkingRoot(settings, localFilePath, localDir);
