@@ -283,7 +283,7 @@ namespace SpaceClaimAddIn
                     specCulture = CultureInfo.CurrentCulture.Name;
                 }
 
-                string fileName = path + "\\Help." + specCulture + ".chm";
+                string fileName = path + Path.DirectorySeparatorChar + "Help." + specCulture + ".chm";
 
                 Process inProcess = null;
                 if (File.Exists(fileName))
@@ -292,7 +292,7 @@ namespace SpaceClaimAddIn
                 }
                 else
                 {
-                    inProcess = Process.Start(path + "\\Help.en.chm");
+                    inProcess = Process.Start(path + Path.DirectorySeparatorChar + "Help.en.chm");
                 }
                 if (inProcess != null)
                 {

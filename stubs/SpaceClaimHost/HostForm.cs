@@ -24,7 +24,7 @@ namespace SpaceClaimHost
 {
     public class HostForm : Form
     {
-        private readonly ToolStrip mRibbon = new ToolStrip { Dock = DockStyle.Top, ImageScalingSize = new System.Drawing.Size(32, 32) };
+        private readonly ToolStrip mRibbon = new ToolStrip { Dock = DockStyle.Top, LayoutStyle = ToolStripLayoutStyle.Flow };
         private readonly Panel mLeftDock = new Panel { Dock = DockStyle.Left, Width = 280, Visible = false };
         private readonly ListBox mWindows = new ListBox { Dock = DockStyle.Fill };
         private readonly List<Window> mShown = new List<Window>();

@@ -1,40 +1,31 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using SpaceClaim.Api.V9;
-using SpaceClaimHost;
+using Tests.Helpers;
 using Xunit;
 
 namespace Tests.AddIn
 {
+    [Collection("host")]
     public class AddInStartTests
     {
-        static Control find(Control parent, string typeName)
-        {
-            return parent.Controls.Cast<Control>().Select(c => c.GetType().Name == typeName ? c : find(c, typeName)).FirstOrDefault(c => c != null);
-        }
-
         [Fact]
         public void TheHostLoadsTheAddInWithItsCommandsAndPanelAndExitSavesTheSettings()
         {
-            var settings = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SpaceClaimAddIn", "Settings.xml");
-            File.Delete(settings);
-            var host = new HostForm();
-            host.LoadAddIn(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SpaceClaimAddIn.dll"));
-            host.Show();
-            System.Windows.Forms.Application.DoEvents();
-
-            var texts = Command.AllCommands.ToDictionary(c => c.Name, c => c.Text);
+            var ui = UiHost.Instance;
+            var texts = ui.Ui(() => Command.AllCommands.ToDictionary(c => c.Name, c => c.Text));
             Assert.Equal("Go Online", texts["SpaceClaimAddIn.Connect"]);
             Assert.Equal("Check In", texts["SpaceClaimAddIn.CheckIn"]);
             Assert.Equal("Workspace", texts["SpaceClaimAddIn.Workspace"]);
             Assert.True(texts.ContainsKey("SpaceClaimAddIn.ShowVersionHistory"));
-            Assert.NotNull(find(host, "WorkspacePanel"));
-            Assert.Contains(host.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()), i => i.Text == "Open From SharePoint");
+            Assert.True(ui.Ui(() => UiHost.Controls(ui.Host).Any(c => c.GetType().Name == "WorkspacePanel" && c.Visible)));
+            var buttons = ui.Ui(() => UiHost.Controls(ui.Host).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Select(i => i.Text).ToArray());
+            Assert.Contains("Open From SharePoint", buttons);
 
-            host.Close();
-            Assert.True(File.Exists(settings));
+            File.Delete(Fixtures.SettingsPath);
+            ui.Ui(() => SpaceClaimAddIn.SpaceClaimAddIn.Addin.Disconnect());
+            Assert.True(File.Exists(Fixtures.SettingsPath));
         }
     }
 }

@@ -1,0 +1,143 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using SpaceClaimHost;
+
+namespace Tests.Helpers
+{
+    /// <summary>
+    /// One host program stand-in with the add-in loaded, running on its own UI thread for all
+    /// add-in tests, against one server stand-in; Settings.xml names that server, user alice and a
+    /// draft folder. Tests act on the UI thread through Ui and answer modal dialogs as a user would.
+    /// </summary>
+    public sealed class UiHost
+    {
+        private static UiHost sInstance;
+        public readonly ServerFixture Server = new ServerFixture();
+        public readonly string Draft = Fixtures.NewFolder();
+        public HostForm Host { get; private set; }
+
+        public static UiHost Instance
+        {
+            get
+            {
+                if (sInstance == null)
+                    sInstance = new UiHost();
+                return sInstance;
+            }
+        }
+
+        private UiHost()
+        {
+            Fixtures.WriteSettings(Server.Url, Draft, "alice", "secret");
+            bool closed = false;
+            EventHandler exit = (s, e) =>
+            {
+                if (closed)
+                    return;
+                closed = true;
+                Host.Invoke(new Action(Host.Close));
+                Server.Dispose();
+            };
+            AppDomain.CurrentDomain.DomainUnload += exit;
+            AppDomain.CurrentDomain.ProcessExit += exit;
+            var ready = new ManualResetEvent(false);
+            var thread = new Thread(() =>
+            {
+                Host = new HostForm();
+                Host.LoadAddIn(Path.Combine(Fixtures.Bin, "SpaceClaimAddIn.dll"));
+                Host.Shown += (s, e) => ready.Set();
+                System.Windows.Forms.Application.Run(Host);
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            ready.WaitOne();
+        }
+
+        public T Ui<T>(Func<T> action)
+        {
+            return (T)Host.Invoke(action);
+        }
+
+        public void Ui(Action action)
+        {
+            Host.Invoke(action);
+        }
+
+        /// <summary>Runs a command as a ribbon click does, without waiting for its dialogs to close.</summary>
+        public void Click(string command)
+        {
+            Do(() => SpaceClaim.Api.V9.Command.Execute(command));
+        }
+
+        /// <summary>Acts on the UI thread without waiting, for an action that opens a modal dialog.</summary>
+        public void Do(Action action)
+        {
+            Host.BeginInvoke(action);
+        }
+
+        /// <summary>Copies the server's library into the draft folder with the server's times, and opens a document of it.</summary>
+        public string OpenFromDraft(string relativePath)
+        {
+            foreach (var file in Directory.GetFiles(Server.Store, "*.scdoc", SearchOption.AllDirectories))
+            {
+                var target = Draft + file.Substring(Server.Store.Length);
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+                File.SetLastWriteTimeUtc(target, File.GetLastWriteTimeUtc(file));
+            }
+            var path = Path.Combine(Draft, relativePath);
+            Ui(() => SpaceClaim.Api.V9.Document.Open(path));
+            return path;
+        }
+
+        public void WaitUntil(Func<bool> condition, int seconds = 30)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!Ui(condition))
+            {
+                if (watch.Elapsed.TotalSeconds > seconds)
+                    throw new TimeoutException("Condition not met in " + seconds + " s");
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>The open form (dialog or message box) that matches, once it shows.</summary>
+        public Form WaitForForm(Func<Form, bool> match, int seconds = 30)
+        {
+            Form found = null;
+            WaitUntil(() => (found = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Host && f.Visible && match(f))) != null, seconds);
+            return found;
+        }
+
+        /// <summary>The text a message box shows; the user then presses its first button.</summary>
+        public string AnswerMessageBox(int seconds = 30)
+        {
+            var box = WaitForForm(f => f.GetType().Name.Contains("MessageBox"), seconds);
+            return Ui(() =>
+            {
+                var text = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+                Controls(box).OfType<Button>().First().PerformClick();
+                return text;
+            });
+        }
+
+        public static T Find<T>(Control parent, string name) where T : Control
+        {
+            return Controls(parent).OfType<T>().First(c => c.Name == name);
+        }
+
+        public static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (var inner in Controls(c))
+                    yield return inner;
+            }
+        }
+    }
+}
