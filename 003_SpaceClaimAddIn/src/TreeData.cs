@@ -331,7 +331,7 @@ namespace SpaceClaimAddIn
                 || curLocations.Contains(Value.NewLocalFilePath)
                 )
             {
-                Value.NewLocalFilePath = dir + @"\" + fileName + "_" + i + ext;
+                Value.NewLocalFilePath = dir + System.IO.Path.DirectorySeparatorChar + fileName + "_" + i + ext;
                 i++;
             }
             setWarningForSaveTo(this);
@@ -681,7 +681,7 @@ namespace SpaceClaimAddIn
             if (!IsFolderInDraftFolder(draftFolder, fileFolder))
             {
                 var newLocationFolder = System.IO.Path.GetDirectoryName(data.mParent.Value.NewLocalFilePath);
-                data.Value.NewLocalFilePath = newLocationFolder + @"\" + data.Value.FileName;
+                data.Value.NewLocalFilePath = newLocationFolder + System.IO.Path.DirectorySeparatorChar + data.Value.FileName;
             }
             else
             {
@@ -1047,7 +1047,7 @@ namespace SpaceClaimAddIn
                 return false;
             if (draftFolder.ToLower() != folder.Substring(0, draftFolder.Length).ToLower())
                 return false;
-            if (folder[draftFolder.Length] != '\\')
+            if (folder[draftFolder.Length] != System.IO.Path.DirectorySeparatorChar)
                 return false;
             return true;
         }
