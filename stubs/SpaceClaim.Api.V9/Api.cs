@@ -334,8 +334,11 @@ namespace SpaceClaim.Api.V9
             foreach (var d in removed)
             {
                 d.IsRemoved = true;
-                if (DocumentRemoved != null)
-                    DocumentRemoved(null, new SubjectEventArgs<Document>(d));
+                Window.Later(() =>
+                {
+                    if (DocumentRemoved != null)
+                        DocumentRemoved(null, new SubjectEventArgs<Document>(d));
+                });
             }
         }
 
@@ -392,8 +395,20 @@ namespace SpaceClaim.Api.V9
             lock (sWindows)
                 sWindows.Remove(this);
             Document.UnloadUnused();
-            if (sActive == this)
-                ActiveWindow = AllWindows.LastOrDefault();
+            if (sActive != this)
+                return;
+            sActive = AllWindows.LastOrDefault();
+            Later(() => ActiveWindow = sActive);
+        }
+
+        /// <summary>Like the host, it tells of closed windows and documents once the current command is done.</summary>
+        internal static void Later(Action action)
+        {
+            var context = System.Threading.SynchronizationContext.Current;
+            if (context != null)
+                context.Post(_ => action(), null);
+            else
+                action();
         }
     }
 

@@ -105,6 +105,53 @@ namespace Tests.Helpers
             }
         }
 
+        /// <summary>A new library on the server: asm.scdoc referencing bolt.scdoc and sub/nut.scdoc.</summary>
+        public string NewLibrary()
+        {
+            var library = "Lib" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var folder = Path.Combine(Server.Store, library);
+            Fixtures.WriteDocument(Path.Combine(folder, "asm.scdoc"), "bolt.scdoc", "sub/nut.scdoc");
+            Fixtures.WriteDocument(Path.Combine(folder, "bolt.scdoc"));
+            Fixtures.WriteDocument(Path.Combine(folder, "sub", "nut.scdoc"));
+            foreach (var f in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                File.SetLastWriteTimeUtc(f, new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc));
+            return library;
+        }
+
+        /// <summary>The server as a given user sees it, through the client library stand-in.</summary>
+        public Microsoft.SharePoint.Client.File ServerFile(string serverRelativeUrl, string user = "alice")
+        {
+            var context = new Microsoft.SharePoint.Client.ClientContext(Server.Url) { Credentials = new System.Net.NetworkCredential(user, "secret") };
+            return context.Web.GetFileByServerRelativeUrl(serverRelativeUrl);
+        }
+
+        /// <summary>Closes every window, opens a document of the draft folder and goes online.</summary>
+        public string OpenOnline(string relativePath)
+        {
+            Ui(() => { foreach (var w in SpaceClaim.Api.V9.Window.AllWindows) w.Delete(); });
+            var path = OpenFromDraft(relativePath);
+            var connect = Ui(() => SpaceClaim.Api.V9.Command.AllCommands.First(c => c.Name == "SpaceClaimAddIn.Connect"));
+            WaitUntil(() => connect.IsEnabled);
+            if (Ui(() => connect.Text) != "Go offline")
+                Click(connect.Name);
+            WaitUntil(() => connect.Text == "Go offline");
+            return path;
+        }
+
+        /// <summary>Clicks a cell of the reference dialog's grid.</summary>
+        public void ClickCell(Form dialog, int column, int row)
+        {
+            var grid = Controls(dialog).OfType<DataGridView>().First();
+            Ui(() => typeof(DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(column, row) }));
+        }
+
+        /// <summary>Presses a button of a dialog by its name, without waiting for what it opens.</summary>
+        public void Press(Form dialog, string button)
+        {
+            Do(() => Find<Button>(dialog, button).PerformClick());
+        }
+
         /// <summary>The open form (dialog or message box) that matches, once it shows.</summary>
         public Form WaitForForm(Func<Form, bool> match, int seconds = 30)
         {

@@ -91,7 +91,7 @@ namespace SpaceClaimAddIn.Server
 
         public static void UpdateLocalDate(this IFileVersion version)
         {
-            version.LastVersion.UpdateLocalDate(version.CreationDate);
+            version.LastVersion.UpdateLocalDate(version.CreationDate.ToUniversalTime());
         }
     }
 }

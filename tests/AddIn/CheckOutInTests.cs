@@ -1,0 +1,159 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using SpaceClaimAddIn.Server;
+using SpaceClaimAddIn.Server.SharePoint;
+using Tests.Helpers;
+using Xunit;
+using Window = SpaceClaim.Api.V9.Window;
+
+namespace Tests.AddIn
+{
+    [Collection("host")]
+    public class CheckOutInTests
+    {
+        private readonly UiHost ui = UiHost.Instance;
+
+        private Form references()
+        {
+            return ui.WaitForForm(f => f.GetType().Name == "ReferencesDlg", 60);
+        }
+
+        private void waitClosed(Form dialog)
+        {
+            ui.WaitUntil(() => !dialog.Visible, 60);
+        }
+
+        [Fact]
+        public void CheckOutTicksTheFilesAndLeavesOneHeldByAnotherUser()
+        {
+            var lib = ui.NewLibrary();
+            ui.ServerFile("/" + lib + "/sub/nut.scdoc", "bob").CheckOut();
+            ui.OpenOnline(Path.Combine(lib, "asm.scdoc"));
+
+            ui.Click("SpaceClaimAddIn.CheckOutOperation");
+            var dialog = references();
+            var nutCell = ui.Ui(() => (SpaceClaimAddIn.UI.DataGridViewDisabledCheckBoxCell)UiHost.Controls(dialog).OfType<DataGridView>().First().Rows[2].Cells[1]);
+            Assert.False(nutCell.Enabled);
+            ui.ClickCell(dialog, 1, 1);
+            ui.Press(dialog, "mOkButton");
+            waitClosed(dialog);
+
+            ui.WaitUntil(() => ui.ServerFile("/" + lib + "/bolt.scdoc").CheckedOutByUser != null);
+            Assert.Equal("alice", ui.ServerFile("/" + lib + "/asm.scdoc").CheckedOutByUser.LoginName);
+            Assert.Equal("alice", ui.ServerFile("/" + lib + "/bolt.scdoc").CheckedOutByUser.LoginName);
+            Assert.Equal("bob", ui.ServerFile("/" + lib + "/sub/nut.scdoc").CheckedOutByUser.LoginName);
+            ui.WaitUntil(() => Window.AllWindows.Any(w => w.Document.Path.EndsWith(Path.Combine(lib, "asm.scdoc"))));
+        }
+
+        [Fact]
+        public void CheckInUploadsTheChangeWithTheCommentAndRecordsTheReferences()
+        {
+            var lib = ui.NewLibrary();
+            ui.ServerFile("/" + lib + "/asm.scdoc").CheckOut();
+            var asm = ui.OpenOnline(Path.Combine(lib, "asm.scdoc"));
+            ui.Ui(() => ui.Host.MainMenuStrip.Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).First(i => i.Text == "Modify").PerformClick());
+            ui.WaitUntil(() => SpaceClaimAddIn.SpaceClaimAddIn.Addin.ActiveDoc.IsModified);
+
+            ui.Click("SpaceClaimAddIn.CheckInOperation");
+            var dialog = references();
+            ui.Ui(() => UiHost.Controls(dialog).OfType<TextBox>().First().Text = "first change");
+            ui.Press(dialog, "mOkButton");
+            waitClosed(dialog);
+
+            ui.WaitUntil(() => ui.ServerFile("/" + lib + "/asm.scdoc").UIVersionLabel == "2.0", 60);
+            var file = ui.ServerFile("/" + lib + "/asm.scdoc");
+            Assert.Equal("first change", file.CheckInComment);
+            Assert.Equal("Alice Smith", file.ModifiedBy.Title);
+            Assert.Null(file.CheckedOutByUser);
+            Assert.Equal("bolt.scdoc\nsub/nut.scdoc\n", file.ListItemAllFields["Dependency"]);
+            Assert.Equal(File.ReadAllBytes(asm), new System.Net.WebClient { Credentials = new System.Net.NetworkCredential("alice", "secret") }.DownloadData(ui.Server.Url + "/" + lib + "/asm.scdoc"));
+        }
+
+        [Fact]
+        public void UndoCheckOutDiscardsTheCheckOutAndTheDraftAndCanRemoveTheLocalCopy()
+        {
+            var lib = ui.NewLibrary();
+            var serverBytes = File.ReadAllBytes(Path.Combine(ui.Server.Store, lib, "bolt.scdoc"));
+            var checkedOut = ui.ServerFile("/" + lib + "/bolt.scdoc");
+            checkedOut.CheckOut();
+            Microsoft.SharePoint.Client.File.SaveBinaryDirect((Microsoft.SharePoint.Client.ClientContext)checkedOut.Context, "/" + lib + "/bolt.scdoc", new MemoryStream(new byte[] { 1, 2, 3 }), true);
+            var bolt = ui.OpenOnline(Path.Combine(lib, "bolt.scdoc"));
+
+            ui.Click("SpaceClaimAddin.DiscardCheckOutOperation");
+            var dialog = references();
+            ui.ClickCell(dialog, 3, 0);
+            ui.Press(dialog, "mOkButton");
+            waitClosed(dialog);
+
+            ui.WaitUntil(() => ui.ServerFile("/" + lib + "/bolt.scdoc").CheckedOutByUser == null);
+            Assert.Equal(serverBytes, new System.Net.WebClient { Credentials = new System.Net.NetworkCredential("alice", "secret") }.DownloadData(ui.Server.Url + "/" + lib + "/bolt.scdoc"));
+            ui.WaitUntil(() => !File.Exists(bolt));
+        }
+
+        [Fact]
+        public void VersionHistoryListsTheVersionsAndGetsAnOlderOne()
+        {
+            var lib = ui.NewLibrary();
+            var first = File.ReadAllBytes(Path.Combine(ui.Server.Store, lib, "bolt.scdoc"));
+            var file = ui.ServerFile("/" + lib + "/bolt.scdoc");
+            file.CheckOut();
+            file.CheckIn("second", Microsoft.SharePoint.Client.CheckinType.MajorCheckIn);
+            var bolt = ui.OpenOnline(Path.Combine(lib, "bolt.scdoc"));
+            File.WriteAllText(bolt, "newer content");
+
+            ui.Click("SpaceClaimAddIn.ShowVersionHistory");
+            var dialog = ui.WaitForForm(f => f.GetType().Name == "VersionHistoryDlg");
+            var list = ui.Ui(() => UiHost.Controls(dialog).OfType<ListView>().First());
+            var rows = ui.Ui(() => list.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[2].Text + " " + i.SubItems[3].Text).ToArray());
+            Assert.Equal(new[] { "2.0 Alice Smith second", "1.0 Alice Smith " }, rows);
+
+            ui.Do(() =>
+            {
+                var bounds = list.Items[1].SubItems[1].Bounds;
+                typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 5, bounds.Y + bounds.Height / 2, 0) });
+            });
+            ui.AnswerMessageBox();
+            ui.WaitUntil(() => !dialog.Visible);
+            Assert.Equal(first, File.ReadAllBytes(bolt));
+        }
+
+        [Fact]
+        public void TheDependencyFieldForAPartAnAssemblyAndAListOfReferences()
+        {
+            var lib = ui.NewLibrary();
+            var server = new spServer(ui.Server.Url);
+            server.Connect(new System.Net.NetworkCredential("alice", "secret"));
+            var asm = server.GetFileByRelativePath("/" + lib + "/asm.scdoc");
+            var bolt = server.GetFileByRelativePath("/" + lib + "/bolt.scdoc");
+            var nut = server.GetFileByRelativePath("/" + lib + "/sub/nut.scdoc");
+
+            bolt.UpdateDependency(new IFile[0], ContentsType.Part);
+            Assert.Equal("NoDependency", ui.ServerFile("/" + lib + "/bolt.scdoc").ListItemAllFields["Dependency"]);
+            asm.UpdateDependency(new IFile[0], ContentsType.Assembly);
+            Assert.Equal("OnlyInternalComponents", ui.ServerFile("/" + lib + "/asm.scdoc").ListItemAllFields["Dependency"]);
+            nut.UpdateDependency(new[] { bolt }, ContentsType.Assembly);
+            Assert.Equal("../bolt.scdoc\n", ui.ServerFile("/" + lib + "/sub/nut.scdoc").ListItemAllFields["Dependency"]);
+            Assert.Equal(new[] { "/" + lib + "/bolt.scdoc" }, server.GetFileByRelativePath("/" + lib + "/sub/nut.scdoc").Dependencies.Select(d => d.RelativeUrl));
+            Assert.Empty(server.GetFileByRelativePath("/" + lib + "/asm.scdoc").Dependencies);
+        }
+
+        [Fact]
+        public void VersionLabelsGrowWithEachCheckIn()
+        {
+            var lib = ui.NewLibrary();
+            var server = new spServer(ui.Server.Url);
+            server.Connect(new System.Net.NetworkCredential("alice", "secret"));
+            var bolt = server.GetFileByRelativePath("/" + lib + "/bolt.scdoc");
+            bolt.CheckOut();
+            bolt.CheckIn("two");
+            bolt.CheckOut();
+            bolt.CheckIn("three");
+            var versions = server.GetFileByRelativePath("/" + lib + "/bolt.scdoc").Versions;
+            Assert.Equal(new[] { "1.0", "2.0", "3.0" }, versions.Select(v => v.Version.ToString()));
+            Assert.Equal(new[] { "", "two", "three" }, versions.Select(v => v.Comment));
+        }
+    }
+}
