@@ -80,6 +80,11 @@ namespace Tests.AddIn
             closeAllWindows();
             ui.OpenFromDraft(Path.Combine("Docs", "bolt.scdoc"));
             ui.WaitUntil(() => command("SpaceClaimAddIn.Connect").IsEnabled);
+            if (ui.Ui(() => command("SpaceClaimAddIn.Connect").Text) == "Go offline")
+            {
+                ui.Click("SpaceClaimAddIn.Connect");
+                ui.WaitUntil(() => command("SpaceClaimAddIn.Connect").Text == "Go Online");
+            }
 
             ui.Click("SpaceClaimAddIn.Connect");
             ui.WaitUntil(() => command("SpaceClaimAddIn.Connect").Text == "Go offline");
