@@ -93,10 +93,10 @@ namespace SpaceClaimAddIn
       private List<SynchItem> mSynchResultItems;
 
       /// <summary>
-      /// Dispatcher of the thread that ran OnExecute; worker code uses it to run SpaceClaim window
+      /// Synchronization context of the thread that ran OnExecute; worker code uses it to run SpaceClaim window
       /// and server folder calls on that thread.
       /// </summary>
-      private Dispatcher mMainGuiDisp;
+      private System.Threading.SynchronizationContext mMainGuiDisp;
       #endregion Variables
 
       #region Properties
@@ -130,10 +130,10 @@ namespace SpaceClaimAddIn
 
             //if we called command on folder we need to represent folder path
             if (!string.IsNullOrEmpty(folderForSynch))
-               folderForSynch = Addin.Settings.ServersSettings[ActiveServer.Name].DraftFolder + '\\' + folderForSynch;
+               folderForSynch = Addin.Settings.ServersSettings[ActiveServer.Name].DraftFolder + Path.DirectorySeparatorChar + folderForSynch;
 
             //attach mMainGuiDisp
-            mMainGuiDisp = Dispatcher.CurrentDispatcher;
+            mMainGuiDisp = System.Threading.SynchronizationContext.Current;
 
             //first stage analysis
             SynchAnalysisResult synchAnResult = AnalizeContentForSynch(folderForSynch);
@@ -150,8 +150,8 @@ namespace SpaceClaimAddIn
             //synchronization
             using (SynchronizingForm sf = new SynchronizingForm(folderForSynch, ProcessSynchronization))
             {
-               // OK means every stage finished and Cancel means the user stopped the run; for any
-               // other dialog result no report is shown.
+               // OK means every stage finished, Cancel means the user stopped the run and Abort
+               // means a stage failed.
                DialogResult dr = sf.ShowDialog(Application.MainWindow);
                if (DialogResult.OK == dr)
                {
@@ -160,9 +160,10 @@ namespace SpaceClaimAddIn
                      srf.ShowDialog(Application.MainWindow);
                   }
                }
-               else if (DialogResult.Cancel == dr)
+               else if (DialogResult.Cancel == dr || DialogResult.Abort == dr)
                {
-                  using (SynchronizationResultForm srf = new SynchronizationResultForm(mSynchResultItems, OverallSynchResult.Cancelled))
+                  using (SynchronizationResultForm srf = new SynchronizationResultForm(mSynchResultItems,
+                         DialogResult.Cancel == dr ? OverallSynchResult.Cancelled : OverallSynchResult.Failed))
                   {
                      srf.ShowDialog(Application.MainWindow);
                   }
@@ -252,7 +253,7 @@ namespace SpaceClaimAddIn
                IFolder targetFolder = null;
 
                //get the IFolder for specified path or creates new IFolder
-               mMainGuiDisp.Invoke(new MethodInvoker(() =>
+               mMainGuiDisp.Send(state =>
                {
                   try
                   {
@@ -262,7 +263,7 @@ namespace SpaceClaimAddIn
                   {
                      Log.Trace(ex);
                   }
-               }));
+               }, null);
 
                // Such files get a warning entry and are skipped without advancing the progress
                // counters, so the bars can stop short of their maximum.
@@ -584,14 +585,14 @@ namespace SpaceClaimAddIn
       {
          List<string> openedFiles = new List<string>();
          //enumerating SpaceClaim windows from MainGui thread
-         mMainGuiDisp.Invoke(new MethodInvoker(() =>
+         mMainGuiDisp.Send(state =>
          {
             foreach (Window window in Window.AllWindows)
             {
                if (!string.IsNullOrEmpty(DocumentHelper.GetPathSafe(window.Document)))
                   openedFiles.Add(DocumentHelper.GetPathSafe(window.Document).ToLower());
             }
-         }));
+         }, null);
 
          return openedFiles;
       }

@@ -108,7 +108,7 @@ namespace Tests.Helpers
         /// <summary>A new library on the server: asm.scdoc referencing bolt.scdoc and sub/nut.scdoc.</summary>
         public string NewLibrary()
         {
-            var library = "Lib" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var library = "lib" + Guid.NewGuid().ToString("N").Substring(0, 6);
             var folder = Path.Combine(Server.Store, library);
             Fixtures.WriteDocument(Path.Combine(folder, "asm.scdoc"), "bolt.scdoc", "sub/nut.scdoc");
             Fixtures.WriteDocument(Path.Combine(folder, "bolt.scdoc"));

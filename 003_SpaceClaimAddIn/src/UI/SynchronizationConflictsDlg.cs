@@ -123,7 +123,7 @@ namespace SpaceClaimAddIn.UI
                         }
                         boxCell.ValueMember = ResolutionWrapper.VALUE_MEMBER;
                         boxCell.DisplayMember = ResolutionWrapper.DISPLAY_MEMBER;
-                        boxCell.Value = (boxCell.Items[0] as ResolutionWrapper).Value;
+                        boxCell.Value = conflict.SelectedResolution;
                     }
                     AddContextMenu(allResolutions);
                     allResolutions.Clear();
