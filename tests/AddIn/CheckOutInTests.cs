@@ -155,5 +155,30 @@ namespace Tests.AddIn
             Assert.Equal(new[] { "1.0", "2.0", "3.0" }, versions.Select(v => v.Version.ToString()));
             Assert.Equal(new[] { "", "two", "three" }, versions.Select(v => v.Comment));
         }
+
+        [Fact]
+        public void EachJobSaysWhenTheDocumentIsOutsideTheDraftFolderOrTheServerIsOffline()
+        {
+            var jobs = new[] { "SpaceClaimAddIn.CheckOutOperation", "SpaceClaimAddIn.CheckInOperation", "SpaceClaimAddin.DiscardCheckOutOperation", "SpaceClaimAddIn.ShowVersionHistory" };
+            var outside = Fixtures.NewFolder();
+            Fixtures.WriteDocument(Path.Combine(outside, "loose.scdoc"));
+            ui.Ui(() => { foreach (var w in Window.AllWindows) w.Delete(); });
+            ui.Ui(() => SpaceClaim.Api.V9.Document.Open(Path.Combine(outside, "loose.scdoc")));
+            foreach (var job in jobs)
+            {
+                ui.Click(job);
+                Assert.StartsWith("Failed to get version history. File must be placed", ui.AnswerMessageBox());
+            }
+
+            var lib = ui.NewLibrary();
+            ui.OpenOnline(Path.Combine(lib, "bolt.scdoc"));
+            ui.Click("SpaceClaimAddIn.Connect");
+            ui.WaitUntil(() => SpaceClaimAddIn.SpaceClaimAddIn.Addin.ActiveServer.Status != SpaceClaimAddIn.Server.eServerStatus.Connected);
+            foreach (var job in jobs)
+            {
+                ui.Click(job);
+                Assert.Equal("Not Connected to the SharePoint", ui.AnswerMessageBox());
+            }
+        }
     }
 }
