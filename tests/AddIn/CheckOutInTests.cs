@@ -15,16 +15,6 @@ namespace Tests.AddIn
     {
         private readonly UiHost ui = UiHost.Instance;
 
-        private Form references()
-        {
-            return ui.WaitForForm(f => f.GetType().Name == "ReferencesDlg", 60);
-        }
-
-        private void waitClosed(Form dialog)
-        {
-            ui.WaitUntil(() => !dialog.Visible, 60);
-        }
-
         [Fact]
         public void CheckOutTicksTheFilesAndLeavesOneHeldByAnotherUser()
         {
@@ -33,12 +23,11 @@ namespace Tests.AddIn
             ui.OpenOnline(Path.Combine(lib, "asm.scdoc"));
 
             ui.Click("SpaceClaimAddIn.CheckOutOperation");
-            var dialog = references();
+            var dialog = ui.References();
             var nutCell = ui.Ui(() => (SpaceClaimAddIn.UI.DataGridViewDisabledCheckBoxCell)UiHost.Controls(dialog).OfType<DataGridView>().First().Rows[2].Cells[1]);
             Assert.False(nutCell.Enabled);
             ui.ClickCell(dialog, 1, 1);
-            ui.Press(dialog, "mOkButton");
-            waitClosed(dialog);
+            ui.Ok(dialog);
 
             ui.WaitUntil(() => ui.ServerFile("/" + lib + "/bolt.scdoc").CheckedOutByUser != null);
             Assert.Equal("alice", ui.ServerFile("/" + lib + "/asm.scdoc").CheckedOutByUser.LoginName);
@@ -57,10 +46,9 @@ namespace Tests.AddIn
             ui.WaitUntil(() => SpaceClaimAddIn.SpaceClaimAddIn.Addin.ActiveDoc.IsModified);
 
             ui.Click("SpaceClaimAddIn.CheckInOperation");
-            var dialog = references();
+            var dialog = ui.References();
             ui.Ui(() => UiHost.Controls(dialog).OfType<TextBox>().First().Text = "first change");
-            ui.Press(dialog, "mOkButton");
-            waitClosed(dialog);
+            ui.Ok(dialog);
 
             ui.WaitUntil(() => ui.ServerFile("/" + lib + "/asm.scdoc").UIVersionLabel == "2.0", 60);
             var file = ui.ServerFile("/" + lib + "/asm.scdoc");
@@ -82,10 +70,9 @@ namespace Tests.AddIn
             var bolt = ui.OpenOnline(Path.Combine(lib, "bolt.scdoc"));
 
             ui.Click("SpaceClaimAddin.DiscardCheckOutOperation");
-            var dialog = references();
+            var dialog = ui.References();
             ui.ClickCell(dialog, 3, 0);
-            ui.Press(dialog, "mOkButton");
-            waitClosed(dialog);
+            ui.Ok(dialog);
 
             ui.WaitUntil(() => ui.ServerFile("/" + lib + "/bolt.scdoc").CheckedOutByUser == null);
             Assert.Equal(serverBytes, new System.Net.WebClient { Credentials = new System.Net.NetworkCredential("alice", "secret") }.DownloadData(ui.Server.Url + "/" + lib + "/bolt.scdoc"));

@@ -146,6 +146,19 @@ namespace Tests.Helpers
                 .Invoke(grid, new object[] { new DataGridViewCellEventArgs(column, row) }));
         }
 
+        /// <summary>The reference dialog, once it shows.</summary>
+        public Form References()
+        {
+            return WaitForForm(f => f.GetType().Name == "ReferencesDlg", 60);
+        }
+
+        /// <summary>Presses the reference dialog's OK and waits until it closes.</summary>
+        public void Ok(Form dialog)
+        {
+            Press(dialog, "mOkButton");
+            WaitUntil(() => !dialog.Visible, 60);
+        }
+
         /// <summary>Presses a button of a dialog by its name, without waiting for what it opens.</summary>
         public void Press(Form dialog, string button)
         {
