@@ -56,7 +56,7 @@ namespace Tests.AddIn
             Assert.Equal("Alice Smith", file.ModifiedBy.Title);
             Assert.Null(file.CheckedOutByUser);
             Assert.Equal("bolt.scdoc\nsub/nut.scdoc\n", file.ListItemAllFields["Dependency"]);
-            Assert.Equal(File.ReadAllBytes(asm), new System.Net.WebClient { Credentials = new System.Net.NetworkCredential("alice", "secret") }.DownloadData(ui.Server.Url + "/" + lib + "/asm.scdoc"));
+            Assert.Equal(File.ReadAllBytes(asm), ui.OnServer("/" + lib + "/asm.scdoc"));
         }
 
         [Fact]
@@ -75,7 +75,7 @@ namespace Tests.AddIn
             ui.Ok(dialog);
 
             ui.WaitUntil(() => ui.ServerFile("/" + lib + "/bolt.scdoc").CheckedOutByUser == null);
-            Assert.Equal(serverBytes, new System.Net.WebClient { Credentials = new System.Net.NetworkCredential("alice", "secret") }.DownloadData(ui.Server.Url + "/" + lib + "/bolt.scdoc"));
+            Assert.Equal(serverBytes, ui.OnServer("/" + lib + "/bolt.scdoc"));
             ui.WaitUntil(() => !File.Exists(bolt));
         }
 

@@ -125,6 +125,12 @@ namespace Tests.Helpers
             return context.Web.GetFileByServerRelativeUrl(serverRelativeUrl);
         }
 
+        /// <summary>The current content of a server file as alice gets it.</summary>
+        public byte[] OnServer(string serverRelativeUrl)
+        {
+            return new System.Net.WebClient { Credentials = new System.Net.NetworkCredential("alice", "secret") }.DownloadData(Server.Url + serverRelativeUrl);
+        }
+
         /// <summary>Closes every window, opens a document of the draft folder and goes online.</summary>
         public string OpenOnline(string relativePath)
         {
