@@ -288,11 +288,11 @@ namespace SpaceClaimAddIn
                 Process inProcess = null;
                 if (File.Exists(fileName))
                 {
-                    inProcess = Process.Start(fileName);
+                    inProcess = openWithShell(fileName);
                 }
                 else
                 {
-                    inProcess = Process.Start(path + Path.DirectorySeparatorChar + "Help.en.chm");
+                    inProcess = openWithShell(path + Path.DirectorySeparatorChar + "Help.en.chm");
                 }
                 if (inProcess != null)
                 {
@@ -308,6 +308,12 @@ namespace SpaceClaimAddIn
             {
                 Log.Trace(new Exception("Failed open the help file", ex));
             }
+        }
+
+        // Mono's shell execute on Linux only starts executables; a document goes to the desktop's opener.
+        static Process openWithShell(string file)
+        {
+            return Environment.OSVersion.Platform == PlatformID.Unix ? Process.Start("xdg-open", "\"" + file + "\"") : Process.Start(file);
         }
     }
 

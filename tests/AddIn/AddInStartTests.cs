@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -26,6 +28,34 @@ namespace Tests.AddIn
             File.Delete(Fixtures.SettingsPath);
             ui.Ui(() => SpaceClaimAddIn.SpaceClaimAddIn.Addin.Disconnect());
             Assert.True(File.Exists(Fixtures.SettingsPath));
+        }
+
+        [Fact]
+        public void HelpHandsTheHelpFileBesideTheAddInToTheDesktopOpener()
+        {
+            var ui = UiHost.Instance;
+            var tools = Fixtures.NewFolder();
+            var opened = Path.Combine(tools, "opened.txt");
+            File.WriteAllText(Path.Combine(tools, "xdg-open"), "#!/bin/sh\necho \"$1\" > '" + opened + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(tools, "xdg-open")).WaitForExit();
+            var path = Environment.GetEnvironmentVariable("PATH");
+            try
+            {
+                Environment.SetEnvironmentVariable("PATH", tools + ":" + path);
+                // a German user without Help.de.chm; the culture lasts for this call only
+                ui.Do(() =>
+                {
+                    CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                    SpaceClaim.Api.V9.Command.Execute("SpaceClaimAddIn.Help");
+                });
+                ui.WaitUntil(() => File.Exists(opened));
+                var help = Path.Combine(Path.GetDirectoryName(typeof(SpaceClaimAddIn.SpaceClaimAddIn).Assembly.Location), "Help.en.chm");
+                Assert.Equal(help, File.ReadAllText(opened).Trim());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
         }
     }
 }
