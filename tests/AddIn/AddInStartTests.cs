@@ -48,7 +48,7 @@ namespace Tests.AddIn
                     CultureInfo.CurrentCulture = new CultureInfo("de-DE");
                     SpaceClaim.Api.V9.Command.Execute("SpaceClaimAddIn.Help");
                 });
-                ui.WaitUntil(() => File.Exists(opened));
+                ui.WaitUntil(() => File.Exists(opened) && File.ReadAllText(opened).Length > 0);
                 var help = Path.Combine(Path.GetDirectoryName(typeof(SpaceClaimAddIn.SpaceClaimAddIn).Assembly.Location), "Help.en.chm");
                 Assert.Equal(help, File.ReadAllText(opened).Trim());
             }
