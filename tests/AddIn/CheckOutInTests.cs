@@ -80,31 +80,46 @@ namespace Tests.AddIn
         }
 
         [Fact]
-        public void VersionHistoryListsTheVersionsAndGetsAnOlderOne()
+        public void VersionHistoryListsTheVersionsAndGetsOlderOnesInARow()
         {
             var lib = ui.NewLibrary();
-            var first = File.ReadAllBytes(Path.Combine(ui.Server.Store, lib, "bolt.scdoc"));
+            var versions = new[] { File.ReadAllBytes(Path.Combine(ui.Server.Store, lib, "bolt.scdoc")), null, null };
             var file = ui.ServerFile("/" + lib + "/bolt.scdoc");
-            file.CheckOut();
-            file.CheckIn("second", Microsoft.SharePoint.Client.CheckinType.MajorCheckIn);
+            foreach (var i in new[] { 1, 2 })
+            {
+                var draft = Path.Combine(Fixtures.NewFolder(), "bolt.scdoc");
+                Fixtures.WriteDocument(draft, "v" + i + ".scdoc");
+                versions[i] = File.ReadAllBytes(draft);
+                file.CheckOut();
+                new System.Net.WebClient { Credentials = new System.Net.NetworkCredential("alice", "secret") }.UploadData(ui.Server.Url + "/" + lib + "/bolt.scdoc", "PUT", versions[i]);
+                file.CheckIn("change " + i, Microsoft.SharePoint.Client.CheckinType.MajorCheckIn);
+            }
             var bolt = ui.OpenOnline(Path.Combine(lib, "bolt.scdoc"));
             File.WriteAllText(bolt, "newer content");
 
-            ui.Click("SpaceClaimAddIn.ShowVersionHistory");
-            var dialog = ui.WaitForForm(f => f.GetType().Name == "VersionHistoryDlg");
-            var list = ui.Ui(() => UiHost.Controls(dialog).OfType<ListView>().First());
-            var rows = ui.Ui(() => list.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[2].Text + " " + i.SubItems[3].Text).ToArray());
-            Assert.Equal(new[] { "2.0 Alice Smith second", "1.0 Alice Smith " }, rows);
-
-            ui.Do(() =>
+            // Each get must close its download: the third opening talks to the server again.
+            foreach (var row in new[] { 2, 1, -1 })
             {
-                var bounds = list.Items[1].SubItems[1].Bounds;
-                typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 5, bounds.Y + bounds.Height / 2, 0) });
-            });
-            ui.AnswerMessageBox();
-            ui.WaitUntil(() => !dialog.Visible);
-            Assert.Equal(first, File.ReadAllBytes(bolt));
+                ui.Click("SpaceClaimAddIn.ShowVersionHistory");
+                var dialog = ui.WaitForForm(f => f.GetType().Name == "VersionHistoryDlg");
+                var list = ui.Ui(() => UiHost.Controls(dialog).OfType<ListView>().First());
+                var rows = ui.Ui(() => list.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[2].Text + " " + i.SubItems[3].Text).ToArray());
+                Assert.Equal(new[] { "3.0 Alice Smith change 2", "2.0 Alice Smith change 1", "1.0 Alice Smith " }, rows);
+                if (row < 0)
+                {
+                    ui.Ui(dialog.Close);
+                    break;
+                }
+                ui.Do(() =>
+                {
+                    var bounds = list.Items[row].SubItems[1].Bounds;
+                    typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 5, bounds.Y + bounds.Height / 2, 0) });
+                });
+                ui.AnswerMessageBox();
+                ui.WaitUntil(() => !dialog.Visible);
+                Assert.Equal(versions[2 - row], File.ReadAllBytes(bolt));
+            }
         }
 
         [Fact]

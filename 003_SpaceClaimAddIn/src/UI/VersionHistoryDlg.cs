@@ -88,7 +88,8 @@ internal class VersionHistoryDlg : Form
                     // The steps run in order: save, update the local date, reopen, close. If any
                     // step throws, the rest are skipped, a warning is shown and the dialog stays
                     // open.
-                    fc.SaveFile(ver.FileStream, pathToFile);
+                    using (var stream = ver.FileStream)
+                        fc.SaveFile(stream, pathToFile);
                     extesnison.UpdateLocalDate(ver);
                     DocumentHelper.ReopenDocuments(
                         new string[] { pathToFile },
