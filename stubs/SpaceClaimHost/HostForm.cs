@@ -63,7 +63,8 @@ namespace SpaceClaimHost
                 mLeftDock.Controls.Add(control);
                 mLeftDock.Visible = true;
             };
-            Window.ActiveWindowChanged += (s, e) => refresh();
+            // Posted, so that the buttons are asked for their state after every handler of the change has run.
+            Window.ActiveWindowChanged += (s, e) => BeginInvoke(new Action(refresh));
             Document.DocumentRemoved += (s, e) => refresh();
             Command.CommandExecuted += (s, e) => refresh();
         }

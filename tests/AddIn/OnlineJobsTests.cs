@@ -101,6 +101,7 @@ namespace Tests.AddIn
             closeAllWindows();
             ui.OpenFromDraft(Path.Combine("Docs", "bolt.scdoc"));
             ui.WaitUntil(() => SpaceClaimAddIn.SpaceClaimAddIn.Addin.ActiveServer.Status == eServerStatus.Connected);
+            ui.WaitUntil(() => command("SpaceClaimAddIn.Connect").Text == "Go offline" && command("SpaceClaimAddIn.CheckOut").IsEnabled, 5);
             settings.ConnectOnStartUp = false;
             ui.Click("SpaceClaimAddIn.Connect");
             ui.WaitUntil(() => command("SpaceClaimAddIn.Connect").Text == "Go Online");
