@@ -4,7 +4,8 @@
  * files (an OPC package: /content.xml holds a revision counter; each referenced document is an
  * external package relationship of type urn:document-reference with a target relative to the
  * document's folder). A running host program is a session: it listens on a loopback port named by
- * a file in {temp}/SpaceClaimHostSessions/{process id}; an attached process hands Document.Open to it.
+ * a file in the user's {application data}/SpaceClaimHostSessions/{process id}; a session whose process
+ * is gone is not offered; an attached process hands Document.Open to it.
  */
 using System;
 using System.Collections.Generic;
@@ -421,7 +422,7 @@ namespace SpaceClaim.Api.V9
     {
         internal static string Folder
         {
-            get { return System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SpaceClaimHostSessions"); }
+            get { return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SpaceClaimHostSessions"); }
         }
 
         private Session(int processId, int port)

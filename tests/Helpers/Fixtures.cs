@@ -104,7 +104,7 @@ namespace Tests.Helpers
         public FakeHostSession(int processId)
         {
             mListener.Start();
-            var folder = Path.Combine(Path.GetTempPath(), "SpaceClaimHostSessions");
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SpaceClaimHostSessions");
             Directory.CreateDirectory(folder);
             mFile = Path.Combine(folder, processId.ToString());
             File.WriteAllText(mFile, ((IPEndPoint)mListener.LocalEndpoint).Port.ToString());
