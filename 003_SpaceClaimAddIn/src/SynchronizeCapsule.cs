@@ -7,7 +7,7 @@
  * the progress form: it downloads, uploads and deletes in that order and records a SynchItem for
  * each file. The lists are instance fields shared by every stage, except the static refresh list
  * that other code reads, and calls that touch SpaceClaim or server folders are sent to the GUI
- * thread through the dispatcher captured at the start.
+ * thread through the synchronization context captured at the start.
  */
 using System;
 using System.Collections.Generic;
@@ -22,7 +22,6 @@ using SpaceClaimAddIn.Properties;
 using SpaceClaimAddIn.UI;
 using SpaceClaimAddIn.Server;
 using System.Windows.Forms;
-using System.Windows.Threading;
 using Application = SpaceClaim.Api.V9.Application;
 
 namespace SpaceClaimAddIn
@@ -577,7 +576,7 @@ namespace SpaceClaimAddIn
       }
 
       /// <summary>
-      /// Reads the open windows through the dispatcher so SpaceClaim objects are used on the GUI
+      /// Reads the open windows through the synchronization context so SpaceClaim objects are used on the GUI
       /// thread; windows whose document has no path are skipped, and paths are lower-cased to match
       /// the local list.
       /// </summary>

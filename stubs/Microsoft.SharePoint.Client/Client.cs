@@ -10,7 +10,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Linq.Expressions;
 using System.Net;
 using System.Text;
 using System.Xml.Linq;
@@ -44,10 +43,6 @@ namespace Microsoft.SharePoint.Client
         public void ExecuteQuery()
         {
             Api("ping", null);
-        }
-
-        public void Load<T>(T clientObject, params Expression<Func<T, object>>[] retrievals)
-        {
         }
 
         public void Dispose()
@@ -117,10 +112,8 @@ namespace Microsoft.SharePoint.Client
         {
             LoginName = (string)e.Attribute("login");
             Title = (string)e.Attribute("title");
-            Id = (int)e.Attribute("id");
         }
 
-        public int Id { get; private set; }
         public string LoginName { get; private set; }
         public string Title { get; private set; }
     }
@@ -133,11 +126,6 @@ namespace Microsoft.SharePoint.Client
         {
             mContext = context;
             Folders = new FolderCollection(context, null);
-        }
-
-        public User CurrentUser
-        {
-            get { return new User(mContext.Api("ping", null)); }
         }
 
         public IEnumerable<List> Lists
@@ -185,15 +173,10 @@ namespace Microsoft.SharePoint.Client
         public bool Hidden { get { return false; } }
         public bool ForceCheckout { get { return false; } }
 
-        /// <summary>Internal names of the list's own fields.</summary>
-        public IEnumerable<string> FieldNames
+        /// <summary>The list's own fields.</summary>
+        public FieldCollection Fields
         {
-            get { return mHasDependencyField ? new[] { "Dependency" } : new string[0]; }
-        }
-
-        public void AddFieldAsXml(string schemaXml, bool addToDefaultView, AddFieldOptions options)
-        {
-            mContext.Api("addfield", null, "&list=" + Uri.EscapeDataString(Title));
+            get { return new FieldCollection(mContext, this, mHasDependencyField ? new[] { new Field("Dependency") } : new Field[0]); }
         }
 
         /// <summary>Scope='Recursive' gives the files, Scope='RecursiveAll' files and folders, folders before their contents.</summary>
@@ -203,6 +186,46 @@ namespace Microsoft.SharePoint.Client
             return mContext.Api("items", query.FolderServerRelativeUrl ?? RootFolder.ServerRelativeUrl, "&folders=" + (folders ? "true" : "false"))
                 .Elements().Select(e => e.Name == "file" ? new File(mContext, e).ListItemAllFields : new Folder(mContext, (string)e.Attribute("url")).ListItemAllFields)
                 .ToArray();
+        }
+    }
+
+    public class Field
+    {
+        internal Field(string internalName)
+        {
+            InternalName = internalName;
+        }
+
+        public string InternalName { get; private set; }
+    }
+
+    public class FieldCollection : IEnumerable<Field>
+    {
+        private readonly ClientContext mContext;
+        private readonly List mList;
+        private readonly Field[] mFields;
+
+        internal FieldCollection(ClientContext context, List list, Field[] fields)
+        {
+            mContext = context;
+            mList = list;
+            mFields = fields;
+        }
+
+        /// <summary>The server stand-in adds the one field the add-in creates: the Dependency note field.</summary>
+        public void AddFieldAsXml(string schemaXml, bool addToDefaultView, AddFieldOptions options)
+        {
+            mContext.Api("addfield", null, "&list=" + Uri.EscapeDataString(mList.Title));
+        }
+
+        public IEnumerator<Field> GetEnumerator()
+        {
+            return ((IEnumerable<Field>)mFields).GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 
@@ -218,11 +241,9 @@ namespace Microsoft.SharePoint.Client
         private readonly Dictionary<string, object> mValues = new Dictionary<string, object>();
         private readonly Dictionary<string, string> mChanged = new Dictionary<string, string>();
 
-        internal ListItem(ClientContext context, string url, File file, Folder folder)
+        internal ListItem(ClientContext context, string url)
         {
             mContext = context;
-            File = file;
-            Folder = folder;
             mValues["FileRef"] = url;
             mValues["FileLeafRef"] = url.Substring(url.LastIndexOf('/') + 1);
         }
@@ -237,9 +258,6 @@ namespace Microsoft.SharePoint.Client
             get { object v; return mValues.TryGetValue(fieldName, out v) ? v : null; }
             set { mValues[fieldName] = value; mChanged[fieldName] = value == null ? null : value.ToString(); }
         }
-
-        public File File { get; private set; }
-        public Folder Folder { get; private set; }
 
         public List ParentList
         {
@@ -289,7 +307,7 @@ namespace Microsoft.SharePoint.Client
             {
                 if (ServerRelativeUrl.Count(c => c == '/') < 2)
                     return null;
-                var item = new ListItem(mContext, ServerRelativeUrl, null, this);
+                var item = new ListItem(mContext, ServerRelativeUrl);
                 item.SetValue("File_x0020_Size", "");
                 return item;
             }
@@ -393,7 +411,7 @@ namespace Microsoft.SharePoint.Client
         {
             get
             {
-                var item = new ListItem(mContext, ServerRelativeUrl, this, null);
+                var item = new ListItem(mContext, ServerRelativeUrl);
                 item.SetValue("File_x0020_Size", (string)mData.Attribute("size"));
                 item.SetValue("Modified", TimeLastModified);
                 item.SetValue("Last_x0020_Modified", TimeLastModified);
@@ -422,15 +440,6 @@ namespace Microsoft.SharePoint.Client
         public static FileInformation OpenBinaryDirect(ClientContext context, string serverRelativeUrl)
         {
             return new FileInformation(new MemoryStream(context.Request("GET", escape(serverRelativeUrl))));
-        }
-
-        public static void SaveBinaryDirect(ClientContext context, string serverRelativeUrl, Stream stream, bool overwriteIfExists)
-        {
-            using (var ms = new MemoryStream())
-            {
-                stream.CopyTo(ms);
-                context.Request("PUT", escape(serverRelativeUrl), ms.ToArray());
-            }
         }
 
         private static string escape(string serverRelativeUrl)

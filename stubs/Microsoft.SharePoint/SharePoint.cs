@@ -16,11 +16,9 @@ namespace Microsoft.SharePoint
         public SPDocumentParser(string progId, string fileExtension)
         {
             ProgId = progId;
-            FileExtension = fileExtension;
         }
 
         public string ProgId { get; private set; }
-        public string FileExtension { get; private set; }
     }
 }
 

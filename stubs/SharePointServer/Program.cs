@@ -373,8 +373,7 @@ namespace SharePointServer
 
         static XElement userXml(string name, string login)
         {
-            return new XElement(name, new XAttribute("login", login ?? ""), new XAttribute("title", title(login)),
-                new XAttribute("id", sUsers.FindIndex(u => same(u.Login, login)) + 1));
+            return new XElement(name, new XAttribute("login", login ?? ""), new XAttribute("title", title(login)));
         }
 
         static string title(string login)

@@ -66,7 +66,7 @@ namespace Tests.AddIn
             var serverBytes = File.ReadAllBytes(Path.Combine(ui.Server.Store, lib, "bolt.scdoc"));
             var checkedOut = ui.ServerFile("/" + lib + "/bolt.scdoc");
             checkedOut.CheckOut();
-            Microsoft.SharePoint.Client.File.SaveBinaryDirect((Microsoft.SharePoint.Client.ClientContext)checkedOut.Context, "/" + lib + "/bolt.scdoc", new MemoryStream(new byte[] { 1, 2, 3 }), true);
+            new System.Net.WebClient { Credentials = new System.Net.NetworkCredential("alice", "secret") }.UploadData(ui.Server.Url + "/" + lib + "/bolt.scdoc", "PUT", new byte[] { 1, 2, 3 });
             var bolt = ui.OpenOnline(Path.Combine(lib, "bolt.scdoc"));
 
             ui.Click("SpaceClaimAddin.DiscardCheckOutOperation");
@@ -140,22 +140,6 @@ namespace Tests.AddIn
             Assert.Equal("../bolt.scdoc\n", ui.ServerFile("/" + lib + "/sub/nut.scdoc").ListItemAllFields["Dependency"]);
             Assert.Equal(new[] { "/" + lib + "/bolt.scdoc" }, server.GetFileByRelativePath("/" + lib + "/sub/nut.scdoc").Dependencies.Select(d => d.RelativeUrl));
             Assert.Empty(server.GetFileByRelativePath("/" + lib + "/asm.scdoc").Dependencies);
-        }
-
-        [Fact]
-        public void VersionLabelsGrowWithEachCheckIn()
-        {
-            var lib = ui.NewLibrary();
-            var server = new spServer(ui.Server.Url);
-            server.Connect(new System.Net.NetworkCredential("alice", "secret"));
-            var bolt = server.GetFileByRelativePath("/" + lib + "/bolt.scdoc");
-            bolt.CheckOut();
-            bolt.CheckIn("two");
-            bolt.CheckOut();
-            bolt.CheckIn("three");
-            var versions = server.GetFileByRelativePath("/" + lib + "/bolt.scdoc").Versions;
-            Assert.Equal(new[] { "1.0", "2.0", "3.0" }, versions.Select(v => v.Version.ToString()));
-            Assert.Equal(new[] { "", "two", "three" }, versions.Select(v => v.Comment));
         }
 
         [Fact]

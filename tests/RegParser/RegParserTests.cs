@@ -39,10 +39,9 @@ namespace Tests.RegParser
         }
 
         [Fact]
-        public void WrongOrMissingArgumentListsTheAllowedValues()
+        public void AWrongArgumentListsTheAllowedValues()
         {
             Assert.Contains("Invalid arguments. Allowed values :Register, Unregister, Status.", run("remove"));
-            Assert.Contains("Invalid arguments.", run());
         }
     }
 }

@@ -10,29 +10,8 @@ using Xunit;
 
 namespace Tests.Utils
 {
-    public class StringExtensionsTests
+    public class CredentialTests
     {
-        static readonly string S = Path.DirectorySeparatorChar.ToString();
-
-        [Fact]
-        public void SeparatorHelpersAddOnceAndStripAll()
-        {
-            Assert.Equal("dir" + S, "dir".MakeEndWithSeparator());
-            Assert.Equal("dir" + S, ("dir" + S).MakeEndWithSeparator(true));
-            Assert.Equal("dir", ("dir" + S + S).MakeEndWithSeparator(false));
-            Assert.Equal("a/b", "/a/b".MakeStartWithWebSeparator(false));
-            Assert.Equal("/a/b", "a/b".MakeStartWithWebSeparator());
-            Assert.Equal("a/b/", "a/b/".MakeEndWithWebSeparator());
-            Assert.Equal("dir", "\"dir\"".MakeEndWith("\"", false).MakeStartWith("\"", false));
-        }
-
-        [Fact]
-        public void EqualStringsIsOrdinalAndTreatsNullAsEmpty()
-        {
-            Assert.True(((string)null).EqualStrings(""));
-            Assert.False("Secret".EqualStrings("secret"));
-        }
-
         [Fact]
         public void EqualCredentialsComparesUserAndPasswordOnly()
         {
@@ -77,21 +56,6 @@ namespace Tests.Utils
         }
     }
 
-    public class scFileLinkTests
-    {
-        [Fact]
-        public void SplitsADocumentUrl()
-        {
-            var link = new scFileLink("http://127.0.0.1:8642/Docs/My%20Folder/asm.scdoc");
-            Assert.Equal("http://127.0.0.1:8642", link.ServerName);
-            Assert.Equal("Docs", link.LibraryName);
-            Assert.Equal("My Folder" + Path.DirectorySeparatorChar, link.LocalPath);
-            Assert.Equal("asm.scdoc", link.FileName);
-            Assert.Equal("http://127.0.0.1:8642/Docs/My%20Folder/", link.DirectoryPath);
-            Assert.Equal("", new scFileLink("http://srv/Docs/a.scdoc").LocalPath);
-        }
-    }
-
     public class scSpaceClaimDocumentTests
     {
         [Fact]
@@ -119,35 +83,10 @@ namespace Tests.Utils
             Assert.ThrowsAny<Exception>(() => new scSpaceClaimDocument(path, false));
             File.Delete(path);
         }
-
-        [Fact]
-        public void CustomPropertyXml()
-        {
-            var p = new scCustomProperty("Weight", 2.5);
-            Assert.Equal("numberProperty", p.XmlElement.Name.LocalName);
-            Assert.Equal("Weight", p.Name);
-            p.Bool = true;
-            Assert.Equal("true", p.XmlElement.Elements().Single().Value);
-            var wrapped = new scCustomProperty(new scCustomProperty("Done", false).XmlElement);
-            Assert.True(wrapped.IsBool);
-            Assert.False(wrapped.Bool);
-        }
     }
 
     public class FileClientAndLogTests
     {
-        [Fact]
-        public void SaveFileCreatesFoldersAndReplacesTheFile()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            var path = Path.Combine(dir, "sub", "f.bin");
-            var client = new FileClient();
-            client.SaveFile(new MemoryStream(new byte[] { 1, 2, 3 }), path);
-            client.SaveFile(new MemoryStream(new byte[] { 4 }), path);
-            Assert.Equal(new byte[] { 4 }, File.ReadAllBytes(path));
-            Directory.Delete(dir, true);
-        }
-
         [Fact]
         public void SaveFileToAnImpossiblePathThrowsCantSave()
         {

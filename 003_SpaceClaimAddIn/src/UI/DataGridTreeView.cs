@@ -72,13 +72,11 @@ namespace SpaceClaimAddIn.UI
         internal DataGridTreeViewNode(DataGridTreeView grid, DataGridTreeViewNode parent)
         {
             mGrid = grid;
-            Parent = parent;
             Level = parent == null ? 0 : parent.Level + 1;
             ImageIndex = -1;
             Nodes = new DataGridTreeViewNodeCollection(grid, this);
         }
 
-        public DataGridTreeViewNode Parent { get; private set; }
         public DataGridTreeViewNodeCollection Nodes { get; private set; }
         public int Level { get; private set; }
         public bool IsExpanded { get; private set; }
@@ -203,16 +201,6 @@ namespace SpaceClaimAddIn.UI
 
     internal class ExpandingEventArgs : CancelEventArgs
     {
-        private ExpandingEventArgs()
-        {
-        }
-
-        public ExpandingEventArgs(DataGridTreeViewNode node) : base()
-        {
-            Node = node;
-        }
-
-        public DataGridTreeViewNode Node { get; private set; }
     }
 
     internal class ExpandedEventArgs : TreeGridViewNodeEventBase

@@ -49,9 +49,9 @@ namespace SpaceClaimAddIn.Server.SharePoint
         private void createDependencyField()
         {
             var list = ParentList;
-            if (!list.FieldNames.Contains(DependencyFieldName))
+            if (!list.Fields.Any(f => f.InternalName == DependencyFieldName))
             {
-                list.AddFieldAsXml("<Field Type='Note' Name='" + DependencyFieldName + "' DisplayName='" + DependencyFieldName + "' />",
+                list.Fields.AddFieldAsXml("<Field Type='Note' Name='" + DependencyFieldName + "' DisplayName='" + DependencyFieldName + "' />",
                                    false, SharePoint.AddFieldOptions.AddFieldInternalNameHint);
                 mFile.Context.ExecuteQuery();
             }

@@ -32,7 +32,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
 
         /// <summary>
         /// Fills in the status of every file named by a key (a server-relative URL, with or without
-        /// the leading '/', compared without case).
+        /// the leading '/').
         /// </summary>
         public void GetFileStatuses(Dictionary<string, IFileStatus> statuses)
         {
