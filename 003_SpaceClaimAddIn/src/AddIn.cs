@@ -365,12 +365,12 @@ namespace SpaceClaimAddIn
                     mSourceFolder = DocumentHelper.GetPathSafe(addin.ActiveDoc).Substring(0, DocumentHelper.GetPathSafe(addin.ActiveDoc).Length - Path.GetFileName(DocumentHelper.GetPathSafe(addin.ActiveDoc)).Length);
 
                     TreeData rootNode = TreeData.CreateSaveToSP(addin.ActiveDoc, mWorkspaceForm.ResultServer,extesnison.GetLocalPath(mWorkspaceForm.ResultFolder), mWorkspaceForm.ResultFileName, _waitDialog);
-                    if (rootNode.Value.CheckedState != null && rootNode.Value.CheckedState.Enabled)
-                        rootNode.Value.CheckedState.Checked = true;
                     if (_waitDialog.IsCanceled)
                     {
                         return;
                     }
+                    if (rootNode.Value.CheckedState != null && rootNode.Value.CheckedState.Enabled)
+                        rootNode.Value.CheckedState.Checked = true;
                     ReferencesDlg refDlg = new ReferencesDlg(ReferencesDlg.ReferencesDialogType.SaveTo);
 
                     rootNode.ProcessNewLocations(null,null);
@@ -512,13 +512,13 @@ namespace SpaceClaimAddIn
 
                 TreeData refTree = TreeData.CreateUpload(doc, null, _waitDialog);
 
-                if (refTree.Value.CheckedState != null && refTree.Value.CheckedState.Enabled)
-                    refTree.Value.CheckedState.Checked = true;
-
                 if (_waitDialog.IsCanceled)
                 {
                     return;
                 }
+
+                if (refTree.Value.CheckedState != null && refTree.Value.CheckedState.Enabled)
+                    refTree.Value.CheckedState.Checked = true;
 
                 ReferencesDlg _refDlg = new ReferencesDlg(ReferencesDlg.ReferencesDialogType.Upload);
 

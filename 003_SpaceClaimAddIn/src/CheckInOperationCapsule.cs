@@ -63,6 +63,10 @@ namespace SpaceClaimAddIn
                 waitDialog.Text    = Resources.CheckIn_CreatingRefTree;
 
                 var tree = TreeData.CreateCheckIn(Addin.ActiveDoc, waitDialog);
+                if (waitDialog.IsCanceled)
+                {
+                    return;
+                }
 
                 if (tree.Value.CheckedState != null && 
                     tree.Value.CheckedState.Enabled)
@@ -174,8 +178,11 @@ namespace SpaceClaimAddIn
 
                     fileDependecies.Add(dependency);
                 }
-                catch
+                catch (Exception e)
                 {
+                    Log.Trace(e);
+                    MessageBox.Show(Resources.SharePointVault_CanntCheckInFile + " " + child.Value.FileName, Resources.Addin_MsgBoxTitle,
+                                    MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }
             

@@ -89,6 +89,8 @@ namespace SpaceClaimAddIn
             catch (Exception ex)
             {
                 Utils.Log.Trace(new Exception("Failed to perform checkout", ex));
+                waitDialog.Stop();
+                MessageBox.Show(Resources.SharePointVault_CanntCheckOutFile + " " + ex.Message, Resources.Addin_MsgBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             finally
             {

@@ -47,6 +47,10 @@ namespace SpaceClaimAddIn
                 waitDialog.Text = Properties.Resources.DiscardCheckOut_CreatingRefTree;
 
                 var testTree = TreeData.CreateDiscardCheckOut(Addin.ActiveDoc, waitDialog);
+                if (waitDialog.IsCanceled)
+                {
+                    return;
+                }
                 if (testTree.Value.CheckedState != null && testTree.Value.CheckedState.Enabled)
                 {
                     testTree.Value.CheckedState.Checked = true;
@@ -91,6 +95,7 @@ namespace SpaceClaimAddIn
             }
             finally
             {
+                mDocumentsToDelete.Clear();
                 waitDialog.Stop();
             }
         }

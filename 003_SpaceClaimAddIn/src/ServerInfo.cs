@@ -100,7 +100,7 @@ namespace SpaceClaimAddIn
         {
             get
             {
-                return this.Where(server => server.Location.ToLower() == key.ToLower()).FirstOrDefault();
+                return this.Where(server => string.Equals(server.Location, key, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
             }
             set
             {

@@ -92,7 +92,8 @@ namespace SpaceClaimAddIn {
         private string FilePathToLibraryName(ServerSettings srvSettings, string filePath) {
             string result = filePath.Replace(srvSettings.DraftFolder, "");
             result = result.TrimStart(new char[] { '/', '\\' });
-            result = result.Substring(0, result.IndexOf("\\"));
+            if (result.IndexOf("\\") >= 0)
+                result = result.Substring(0, result.IndexOf("\\"));
             return result;
         }
         /// <summary>

@@ -194,6 +194,8 @@ namespace SpaceClaimAddIn
                     foreach (var dependency in file.Dependencies)
                     {
                         TreeData td = CreateGetLatestVersion(dependency, waitDialog, affectedDocuments);
+                        if (td == null)
+                            return null;
                         td.mParent = data;
                         childs.Add(td);
                         if (waitDialog.IsCanceled)
@@ -622,6 +624,8 @@ namespace SpaceClaimAddIn
                     var childTargetDir = string.IsNullOrEmpty(childTargetDirResult) ? "" : System.IO.Path.GetDirectoryName(childTargetDirResult);
                     TreeData td;
                     td = CreateSaveToSP(dependency, server, childTargetDir, null, waitDialog, affectedDocuments);
+                    if (td == null)
+                        return null;
                     td.mParent = data;
                     td.Value.NewLocalFilePath = childTargetDirResult;
                     td.Value.NewLocationFileStatus = Addin.Vault.GetDocumentFileStatus(td.Value.NewLocalFilePath);
@@ -678,7 +682,7 @@ namespace SpaceClaimAddIn
             }
             var draftFolder = Addin.ActiveServer.GetLocalPath();
             var fileFolder = System.IO.Path.GetDirectoryName(data.Value.LocalFilePath);
-            if (!IsFolderInDraftFolder(draftFolder, fileFolder))
+            if (data.mParent != null && !IsFolderInDraftFolder(draftFolder, fileFolder))
             {
                 var newLocationFolder = System.IO.Path.GetDirectoryName(data.mParent.Value.NewLocalFilePath);
                 data.Value.NewLocalFilePath = newLocationFolder + System.IO.Path.DirectorySeparatorChar + data.Value.FileName;
@@ -700,6 +704,8 @@ namespace SpaceClaimAddIn
             foreach (var dependency in DocumentHelper.GetReferencedDocumentsSafe(doc,false))
             {
                 TreeData td = CreateCheckIn(dependency, waitForm, data);
+                if (td == null)
+                    return null;
                 childs.Add(td);
             }
             data.mChildren = childs;
@@ -733,6 +739,8 @@ namespace SpaceClaimAddIn
             foreach (var dependency in DocumentHelper.GetReferencedDocumentsSafe(doc,false))
             {
                 TreeData td = CreateCheckOut(dependency, waitDialog);
+                if (td == null)
+                    return null;
                 td.mParent = data;
                 childs.Add(td);
                 if (waitDialog.IsCanceled)
@@ -772,6 +780,8 @@ namespace SpaceClaimAddIn
             foreach (var dependency in DocumentHelper.GetReferencedDocumentsSafe(doc,false))
             {
                 TreeData td = CreateDiscardCheckOut(dependency, waitDialog);
+                if (td == null)
+                    return null;
                 td.mParent = data;
                 childs.Add(td);
                 if (waitDialog.IsCanceled)
@@ -840,12 +850,16 @@ namespace SpaceClaimAddIn
                 if (target.IsInSubFolder)
                 {
                     td = CreateUpload(dependency, null, waitDialog);
+                    if (td == null)
+                        return null;
                     td.mParent = data;
                 }
                 else
                 {
                     var filePath = System.IO.Path.GetDirectoryName(data.Value.NewLocalFilePath).MakeEndWithSeparator(true) + System.IO.Path.GetFileName(DocumentHelper.GetPathSafe(dependency));
                     td = CreateUpload(dependency, filePath, waitDialog);
+                    if (td == null)
+                        return null;
                     td.mParent = data;
                     td.Value.FileStatus = Addin.Vault.GetDocumentFileStatus(DocumentHelper.GetPathSafe(dependency));
                     td.Value.Status = new StatusValue();

@@ -84,7 +84,7 @@ namespace SpaceClaimAddIn
         return;
       }
 
-      var server = GetServerByLocalPath(statuses.First().Key);
+      var server = statuses.Keys.Select(GetServerByLocalPath).FirstOrDefault(found => found != null);
       if (server == null)
       {
         foreach (var status in statuses.ToArray())

@@ -78,12 +78,54 @@ namespace Tests.ActiveX
             Fixtures.WriteSettings(mServer.Url, draft, "alice", "secret");
             using (var host = new FakeHostSession(mServer.ProcessId))
             {
+                // Any page may call the control: a document of a server not named in Settings is refused.
+                Assert.False(new scOpenDocument().EditDocument("http://127.0.0.1:1/Docs/bolt.scdoc", "SharePoint.OpenDocuments"));
                 Assert.True(new scOpenDocument().EditDocument(mServer.Url + "/Docs/bolt.scdoc", "SharePoint.OpenDocuments"));
                 var started = (Process)typeof(scOpenDocument).GetField("mScStarter", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
                 Assert.Equal("\"" + mServer.Url + "/Docs/bolt.scdoc\" 0 0 false \"NoDirSelected\"", started.StartInfo.Arguments);
                 Assert.Equal("OPEN " + Path.Combine(draft, "Docs", "bolt.scdoc"), host.NextRequest(60));
                 started.WaitForExit(30000);
             }
+        }
+
+        /// <summary>The line that ActiveX.exe, started by the browser entry for the URL, sends to the host.</summary>
+        string openThroughTheBrowserEntry(string url)
+        {
+            using (var host = new FakeHostSession(mServer.ProcessId))
+            {
+                Assert.True(new scOpenDocument().EditDocument(url, "SharePoint.OpenDocuments"));
+                var started = (Process)typeof(scOpenDocument).GetField("mScStarter", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                try
+                {
+                    return host.NextRequest(60);
+                }
+                finally
+                {
+                    if (!started.WaitForExit(30000))
+                        started.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void DocumentsThatReferenceEachOtherAreFetchedOnceAndOpened()
+        {
+            var draft = Fixtures.NewFolder();
+            Fixtures.WriteSettings(mServer.Url, draft, "alice", "secret");
+            Fixtures.WriteDocument(Path.Combine(mServer.Store, "Docs", "ring", "a.scdoc"), "b.scdoc");
+            Fixtures.WriteDocument(Path.Combine(mServer.Store, "Docs", "ring", "b.scdoc"), "a.scdoc");
+            Assert.Equal("OPEN " + Path.Combine(draft, "Docs", "ring", "a.scdoc"), openThroughTheBrowserEntry(mServer.Url + "/Docs/ring/a.scdoc"));
+            Assert.True(File.Exists(Path.Combine(draft, "Docs", "ring", "b.scdoc")));
+        }
+
+        [Fact]
+        public void ALocalCopyThatTheServerNoLongerHoldsIsOpened()
+        {
+            var draft = Fixtures.NewFolder();
+            Fixtures.WriteSettings(mServer.Url, draft, "alice", "secret");
+            var local = Path.Combine(draft, "Docs", "gone.scdoc");
+            Fixtures.WriteDocument(local, "bolt.scdoc");
+            Assert.Equal("OPEN " + local, openThroughTheBrowserEntry(mServer.Url + "/Docs/gone.scdoc"));
         }
     }
 }

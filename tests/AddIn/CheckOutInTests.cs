@@ -37,6 +37,18 @@ namespace Tests.AddIn
         }
 
         [Fact]
+        public void ACheckOutThatTheServerRefusesIsReported()
+        {
+            var lib = ui.NewLibrary();
+            ui.OpenOnline(Path.Combine(lib, "asm.scdoc"));
+            ui.Click("SpaceClaimAddIn.CheckOutOperation");
+            var dialog = ui.References();
+            ui.ServerFile("/" + lib + "/asm.scdoc", "bob").CheckOut();
+            ui.Ok(dialog);
+            Assert.StartsWith("Can't check out the file:", ui.AnswerMessageBox());
+        }
+
+        [Fact]
         public void CheckInUploadsTheChangeWithTheCommentAndRecordsTheReferences()
         {
             var lib = ui.NewLibrary();
@@ -57,6 +69,47 @@ namespace Tests.AddIn
             Assert.Null(file.CheckedOutByUser);
             Assert.Equal("bolt.scdoc\nsub/nut.scdoc\n", file.ListItemAllFields["Dependency"]);
             Assert.Equal(File.ReadAllBytes(asm), ui.OnServer("/" + lib + "/asm.scdoc"));
+        }
+
+        [Fact]
+        public void CheckInTellsOfAReferenceThatIsNotOnTheServer()
+        {
+            var lib = ui.NewLibrary();
+            ui.ServerFile("/" + lib + "/asm.scdoc").CheckOut();
+            ui.OpenOnline(Path.Combine(lib, "bolt.scdoc"));
+            var asm = Path.Combine(ui.Draft, lib, "asm.scdoc");
+            Fixtures.WriteDocument(asm, "bolt.scdoc", "newpart.scdoc");
+            Fixtures.WriteDocument(Path.Combine(ui.Draft, lib, "newpart.scdoc"));
+            ui.Ui(() => SpaceClaim.Api.V9.Document.Open(asm));
+
+            ui.Click("SpaceClaimAddIn.CheckInOperation");
+            ui.Ok(ui.References());
+            Assert.Equal("Can't check in the file: newpart.scdoc", ui.AnswerMessageBox(60));
+            ui.WaitUntil(() => ui.ServerFile("/" + lib + "/asm.scdoc").UIVersionLabel == "2.0", 60);
+        }
+
+        [Fact]
+        public void CheckInOfADocumentAtTheTopOfTheDraftFolderShowsItsReferences()
+        {
+            var lib = ui.NewLibrary();
+            ui.OpenOnline(Path.Combine(lib, "bolt.scdoc"));
+            var top = Path.Combine(ui.Draft, lib + ".scdoc");
+            Fixtures.WriteDocument(top);
+            ui.Ui(() => SpaceClaim.Api.V9.Document.Open(top));
+            ui.Click("SpaceClaimAddIn.CheckInOperation");
+            var dialog = ui.References();
+            ui.Press(dialog, "mCancelButton");
+            ui.WaitUntil(() => !dialog.Visible);
+        }
+
+        [Fact]
+        public void AReferenceDialogGivenNoTreeStaysEmpty()
+        {
+            Assert.Equal(0, ui.Ui(() =>
+            {
+                using (var dialog = new SpaceClaimAddIn.UI.ReferencesDlg(SpaceClaimAddIn.UI.ReferencesDlg.ReferencesDialogType.CheckIn) { Tree = null })
+                    return UiHost.Controls(dialog).OfType<DataGridView>().First().Rows.Count;
+            }));
         }
 
         [Fact]

@@ -75,6 +75,15 @@ namespace Tests.AddIn
         }
 
         [Fact]
+        public void AServerWithoutALocationYetCanBeAddedAndANullKeyFindsNone()
+        {
+            var servers = new ServerSettingsCollection { new ServerSettings { Location = ui.Server.Url } };
+            Assert.Null(servers[null]);
+            servers.Add(new ServerSettings());
+            Assert.Equal(2, servers.Count);
+        }
+
+        [Fact]
         public void GoOnlineAndGoOfflineForTheActiveDocumentsServer()
         {
             closeAllWindows();
@@ -164,6 +173,8 @@ namespace Tests.AddIn
             Assert.All(statuses.Values, s => Assert.Equal(AccessType.Offline, s.Access));
 
             server.Connect(new NetworkCredential("alice", "secret"));
+            // Connecting again while connected keeps the connection's credentials.
+            server.Connect(new NetworkCredential("alice", "secret"));
             server.GetFileStatuses(statuses);
             Assert.Equal(new[] { VersionType.LatestVersion, VersionType.ServerIsNewer, VersionType.LocalIsNewer, VersionType.NoLocalCopy },
                          keys.Take(4).Select(k => statuses[k].Version).ToArray());
@@ -172,6 +183,17 @@ namespace Tests.AddIn
             Assert.Equal("Bob Jones", statuses[keys[5]].LockedBy);
             Assert.Equal(AccessType.NotOnServer, statuses[keys[6]].Access);
             Assert.Equal(AccessType.Online, statuses[keys[0]].Access);
+        }
+
+        [Fact]
+        public void TheReferencesOfADocumentOutsideTheDraftFolderGetTheirServerStatus()
+        {
+            var bolt = ui.OpenOnline(Path.Combine("Docs", "bolt.scdoc"));
+            var outside = Path.Combine(Fixtures.NewFolder(), "new.scdoc");
+            var statuses = new System.Collections.Generic.Dictionary<string, IFileStatus> { { outside, null }, { bolt, null } };
+            ui.Ui(() => SpaceClaimAddIn.SpaceClaimAddIn.Addin.Vault.GetDocumentStatuses(statuses));
+            Assert.Equal(AccessType.NotInDraftFolder, statuses[outside].Access);
+            Assert.Equal(AccessType.Online, statuses[bolt].Access);
         }
     }
 }

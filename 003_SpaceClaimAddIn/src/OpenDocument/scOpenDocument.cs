@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -27,6 +28,12 @@ namespace SpaceClaimAddIn.OpenDocument
 
         private string mWorkingRoot;
 
+        /// <summary>
+        /// Local paths already fetched by this ProcessFile call, so that documents referencing each
+        /// other are fetched once.
+        /// </summary>
+        private readonly HashSet<string> mProcessedPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
         public int GetInterfaceSafetyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
         {
             pdwEnabledOptions = 3;
@@ -43,17 +50,32 @@ namespace SpaceClaimAddIn.OpenDocument
 
         public bool EditDocument(string bstrDocumentLocation, string varProgID)
         {
+            if (!isSettingsServer(bstrDocumentLocation))
+                return false;
             runProcess(bstrDocumentLocation, false, NoDirSelected, WinAPI.GetForegroundWindow());
             return true;
         }
 
         public bool EditDocument2(object pdisp, string bstrDocumentLocation, string varProgID)
         {
+            if (!isSettingsServer(bstrDocumentLocation))
+                return false;
             runProcess(bstrDocumentLocation, false, NoDirSelected, WinAPI.GetForegroundWindow());
             return true;
         }
 
         #endregion
+
+        /// <summary>
+        /// The control is safe for scripting, so any page may call it: it fetches only documents of
+        /// the servers named in Settings.
+        /// </summary>
+        private static bool isSettingsServer(string location)
+        {
+            Uri uri;
+            return Uri.TryCreate(location, UriKind.Absolute, out uri) &&
+                   AddinSettings.LoadSettings().ServersSettings[uri.GetLeftPart(UriPartial.Authority)] != null;
+        }
 
         public void ProcessFile(string sourceLocation, bool isElevated, string localDir, int ieWindow)
         {
@@ -69,6 +91,7 @@ namespace SpaceClaimAddIn.OpenDocument
 
             string localFilePath = localDir + sourceLink.FileName;
             mWorkingRoot = getWorkingRoot(settings, localFilePath, localDir);
+            mProcessedPaths.Clear();
 
             try
             {
@@ -133,6 +156,8 @@ namespace SpaceClaimAddIn.OpenDocument
 
         private void processFile(string[] possiblePathes, string localPath, FileClient fileClient, int ieWindowHandle)
         {
+            if (!mProcessedPaths.Add(Path.GetFullPath(localPath)))
+                return;
             scFileLink sourcePathLink = null;
             foreach (string possiblePath in possiblePathes)
                 try
@@ -153,6 +178,9 @@ namespace SpaceClaimAddIn.OpenDocument
             {
 
                 updateLocalDate(localPath);
+                // A local copy that no candidate path downloaded has no server folder for its references.
+                if (sourcePathLink == null)
+                    return;
                 var doc = new scSpaceClaimDocument(localPath, false);
                 foreach (scDependency dependency in doc.Dependencies)
                 {

@@ -1122,6 +1122,11 @@ namespace SpaceClaimAddIn.UI
 
         private void UpdateCells()
         {
+            if (mTree == null)
+            {
+                return;
+            }
+
             UpdateColumn(CHECK_STATE_COLUMN_INDEX);
             switch (mDialogType)
             {
@@ -1215,6 +1220,11 @@ namespace SpaceClaimAddIn.UI
         /// </summary>
         private void UpdateHeaders()
         {
+            if (mTree == null)
+            {
+                return;
+            }
+
             // Columns = Header row cells
             // General treeview changing
             DatagridViewCheckBoxHeaderCell mainHeaderCheckBox = (mReferencesDataGridTreeView.Columns[CHECK_STATE_COLUMN_INDEX].HeaderCell as DatagridViewCheckBoxHeaderCell);

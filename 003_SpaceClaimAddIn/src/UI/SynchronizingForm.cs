@@ -244,7 +244,7 @@ namespace SpaceClaimAddIn.UI
 		/// </summary>
 		private void SynchWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			DialogResult = e.Error != null ? DialogResult.Abort : DialogResult.OK;
+			DialogResult = e.Error != null ? DialogResult.Abort : e.Cancelled ? DialogResult.Cancel : DialogResult.OK;
 			Close();
 		}
 

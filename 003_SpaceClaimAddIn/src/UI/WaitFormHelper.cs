@@ -2,7 +2,7 @@
  * Runs a WaitForm modally on a BackgroundWorker thread, so the calling thread can keep working
  * while it updates the form through this wrapper. The form and two flags are static, so every
  * instance shares one window. Start must come first, because every other member dereferences the
- * static form. It launches the worker, waits briefly for the form to appear, then clears its
+ * static form. It launches the worker, waits until the form has appeared, then clears its
  * texts. Each setter, and IsCanceled, switches to the form's thread through Invoke when needed.
  * When the dialog closes, the worker finishes and the SpaceClaim main window is activated again.
  */
@@ -33,9 +33,9 @@ public class WaitFormHelper
         worker.RunWorkerAsync();
 
         worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(activateSpaceClaimWindow);
-        // Waits at most 10 × 100 ms, about one second, and stops early once WaitForm's Shown
-        // handler sets the flag.
-        for (int i = 0; i < 10 && !sIsAlreadyShown; i++ )
+        // Waits until WaitForm's Shown handler sets the flag: before that the form may not exist
+        // yet, or may have no handle to invoke on.
+        while (!sIsAlreadyShown)
         {
             Thread.Sleep(100);
         }

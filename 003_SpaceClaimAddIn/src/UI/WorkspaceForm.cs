@@ -485,6 +485,7 @@ namespace SpaceClaimAddIn.UI
                 catch (Exception exception)
                 {
                     Log.Trace(exception);
+                    e.Node.Remove();
                 }
             }
             catch (Exception exception)
@@ -750,9 +751,10 @@ namespace SpaceClaimAddIn.UI
                 }
                 nodes = curFolder.Nodes;
             }
-            if (item.IsFolder && !nodes.ContainsKey(item.RelativePath))
+            if (item.IsFolder)
             {
-                nodes.Add(new FolderNode(item.RelativePath));
+                if (!nodes.ContainsKey(tokens.Last()))
+                    nodes.Add(new FolderNode(item.RelativePath));
             }
             else
             {

@@ -74,6 +74,8 @@ namespace SpaceClaimAddIn.Server.SharePoint
 
         public void Connect(NetworkCredential credential)
         {
+            if (Status == eServerStatus.Connected)
+                return;
             if (Context != null)
                 Context.Dispose();
 
