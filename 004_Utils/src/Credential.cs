@@ -252,8 +252,8 @@ namespace Utils
         private static NetworkCredential GetCredentialsXP(string serverName, IntPtr? parentWindow, bool showRememberMe, ref bool ckeckRememberMe)
         {
 
-            var strUserName = new StringBuilder();
-            var strPassword = new StringBuilder();
+            var strUserName = new StringBuilder(100);
+            var strPassword = new StringBuilder(100);
             var credui = new CREDUI_INFO();
             if (parentWindow != null)
                 credui.hwndParent = parentWindow.Value;

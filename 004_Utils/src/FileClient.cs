@@ -114,7 +114,7 @@ namespace Utils
                 if (File.Exists(path))
                     File.Delete(path);
 
-                if (!Directory.Exists(Path.GetDirectoryName(path)))
+                if (Path.GetDirectoryName(path) != string.Empty && !Directory.Exists(Path.GetDirectoryName(path)))
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
 
                 destination = File.Create(path, bufferSize);

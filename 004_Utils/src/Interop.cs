@@ -1,5 +1,5 @@
 /*
- * Converts between managed values and raw native forms: ANSI strings held at 32-bit addresses, and
+ * Converts between managed values and raw native forms: ANSI strings held at native addresses, and
  * DateTime values split into the two 32-bit halves of a FILETIME.
  */
 using System;
@@ -10,16 +10,16 @@ namespace Utils
 {
     public static class Interop
     {
-        public static string ExtractString(System.Int32 ptr)
+        public static string ExtractString(IntPtr ptr)
         {
-            return Marshal.PtrToStringAnsi(new IntPtr(ptr));
+            return Marshal.PtrToStringAnsi(ptr);
         }
 
-        public static Int32 PackString(string str)
+        public static IntPtr PackString(string str)
         {
-            // Allocates unmanaged memory with StringToHGlobalAnsi and returns its address as
-            // Int32; the caller owns freeing it.
-            return (Marshal.StringToHGlobalAnsi(str)).ToInt32();
+            // Allocates unmanaged memory with StringToHGlobalAnsi and returns its address, which in a
+            // 64-bit process may lie beyond 32 bits; the caller owns freeing it.
+            return Marshal.StringToHGlobalAnsi(str);
         }
 
         public static System.Runtime.InteropServices.ComTypes.FILETIME ToFILETIME(this DateTime date)

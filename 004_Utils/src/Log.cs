@@ -63,8 +63,9 @@ namespace Utils
                     msg += line + "\n";
 
                 // The time of day follows the last line: lines a and b give prefix a, newline,
-                // prefix b, newline, then the time, with no newline after it.
-                File.AppendAllText(LOG_FILE_PATH, msg + DateTime.Now.ToLongTimeString());
+                // prefix b, newline, then the time and a newline, so the next entry starts on a line
+                // of its own.
+                File.AppendAllText(LOG_FILE_PATH, msg + DateTime.Now.ToLongTimeString() + "\n");
             }
             catch (Exception e)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
@@ -76,6 +77,23 @@ namespace Tests.Utils
         }
 
         [Fact]
+        public void ANumberPropertyReadsTheSameOnAnyCulture()
+        {
+            var previous = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var written = new scCustomProperty("Mass", 1.5);
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Assert.Equal(1.5, new scCustomProperty(written.XmlElement).Number);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = previous;
+            }
+        }
+
+        [Fact]
         public void AFileThatIsNoDocumentIsAFormatError()
         {
             var path = Path.GetTempFileName();
@@ -87,6 +105,14 @@ namespace Tests.Utils
 
     public class FileClientAndLogTests
     {
+        [Fact]
+        public void AStringPackedAtA64BitAddressReadsBack()
+        {
+            var packed = Interop.PackString("scdoc");
+            Assert.Equal("scdoc", Interop.ExtractString(packed));
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(packed);
+        }
+
         [Fact]
         public void SaveFileToAnImpossiblePathThrowsCantSave()
         {

@@ -7,6 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 
 namespace Utils.SpaceClaimDocument
@@ -51,9 +52,10 @@ namespace Utils.SpaceClaimDocument
         }
         public double Number
         {
-            // Parsed with the current culture; a non-numeric value throws FormatException.
-            get { return Double.Parse(mElement.Value); }
-            set { SetValue(value.ToString()); }
+            // Written and parsed with the invariant culture, so a document reads the same number on
+            // any machine; a non-numeric value throws FormatException.
+            get { return Double.Parse(mElement.Value, CultureInfo.InvariantCulture); }
+            set { SetValue(value.ToString(CultureInfo.InvariantCulture)); }
         }
 
         public bool Bool
@@ -141,7 +143,7 @@ namespace Utils.SpaceClaimDocument
                     return DateTime.TryParse(value, out d);
                 case scCustomPropertyType.Number:
                     double db;
-                    return Double.TryParse(value, out db);
+                    return Double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out db);
                 case scCustomPropertyType.Text:
                     return !String.IsNullOrEmpty(value);
                 default:
