@@ -139,8 +139,8 @@ namespace SpaceClaimAddIn
             if (rootNode.Value.CheckedState.Checked &&  rootNode.Value.CheckedState.Enabled)
             {
                 IFile sp_file = SpaceClaimAddIn.Addin.Vault.GetFileByLocalPath(rootNode.Value.LocalFilePath);
-                Stream stream = sp_file.FileStream;
-                new FileClient().SaveFile(stream, rootNode.Value.LocalFilePath);
+                using (Stream stream = sp_file.FileStream)
+                    new FileClient().SaveFile(stream, rootNode.Value.LocalFilePath);
                 extesnison.UpdateLocalDate(sp_file, null);
                 if (DocumentHelper.GetWindowsByLocalPath(rootNode.Value.LocalFilePath).Any())
                 {
@@ -246,9 +246,11 @@ namespace SpaceClaimAddIn
                         reopenPath.Add(data.Value.LocalFilePath);
                     }
                     DocumentHelper.DeleteDocuments(new string[] { data.Value.LocalFilePath });
-                    Stream stream = data.File.FileStream;
-                    new FileClient().SaveFile(stream, data.Value.LocalFilePath);
-                    stream.Close();
+                    using (Stream stream = data.File.FileStream)
+                    {
+                        new FileClient().SaveFile(stream, data.Value.LocalFilePath);
+                        stream.Close();
+                    }
 
                     extesnison.UpdateLocalDate(data.File, null);
                     

@@ -129,6 +129,7 @@ namespace SpaceClaimAddIn
             }
             finally
             {
+                mDocumentsToDelete.Clear();
                 waitDialog.Stop();
             }
         }

@@ -102,7 +102,7 @@ namespace SpaceClaimAddIn
         {
             if (waitDialog.IsCanceled)
             {
-                return null;
+                return new string[0];
             }
 
             var openedDocumentsToReload = new List<string>();
@@ -116,6 +116,10 @@ namespace SpaceClaimAddIn
             foreach (var child in rootNode.Children)
             {
                 openedDocumentsToReload.AddRange(CheckOutTree(child, waitDialog));
+            }
+            if (waitDialog.IsCanceled)
+            {
+                return openedDocumentsToReload.ToArray();
             }
 
             if (rootNode.Value.CheckedState.Checked && rootNode.Value.CheckedState.Enabled)

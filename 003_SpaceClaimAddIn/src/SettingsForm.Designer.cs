@@ -311,7 +311,7 @@ namespace SpaceClaimAddIn
                 }
                 else
                 {
-                    throw new UnauthorizedAccessException();
+                    throw new UnauthorizedException();
                 }
             }
             catch (UnauthorizedException)

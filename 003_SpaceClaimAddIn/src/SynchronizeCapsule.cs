@@ -169,8 +169,8 @@ namespace SpaceClaimAddIn
                }
             }   
 
-            //close deleted (from server) files after synchronization
-            DocumentHelper.CloseDocuments(mFilesToDelete.ToArray());
+            //close the deleted files after synchronization
+            DocumentHelper.CloseDocuments(mFilesToClose.ToArray());
          }
          catch (ServerNotConnectedException)
          {
@@ -490,15 +490,20 @@ namespace SpaceClaimAddIn
          waitForm.Caption = Resources.Synchronize_WaitDialog_Caption;
          waitForm.Text = Resources.Synchronize_WaitDialog_Text;
 
-         CreateSynchronizationLists();
-
          List<Conflict> conflicts = null;
-         GetSynchronizationInfo(folderForSynch, out conflicts);
+         try
+         {
+            CreateSynchronizationLists();
 
-         if (waitForm.IsCanceled)
-            return SynchAnalysisResult.CancelledOnConflictsStage;
+            GetSynchronizationInfo(folderForSynch, out conflicts);
 
-         waitForm.Stop();
+            if (waitForm.IsCanceled)
+               return SynchAnalysisResult.CancelledOnConflictsStage;
+         }
+         finally
+         {
+            waitForm.Stop();
+         }
 
          SynchAnalysisResult analysisResult = SynchAnalysisResult.ReadyToSynchronize;
 

@@ -158,15 +158,16 @@ namespace SpaceClaimAddIn {
 		private void updateStatuses(){
 			SpaceClaim.Api.V9.Document doc = Addin.ActiveDoc;
 			if(doc == null) return;
+			Dictionary<string, Server.IFileStatus> statuses;
 			lock(this){
-				this.mStatuses = new Dictionary<string, Server.IFileStatus>();
+				statuses = this.mStatuses = new Dictionary<string, Server.IFileStatus>();
 				foreach(SpaceClaim.Api.V9.Document refDoc in
 				        new SpaceClaim.Api.V9.Document[]{doc}.Concat(
 				        	doc.GetReferencedDocumentsSafe(true)))
-					if(!this.mStatuses.ContainsKey(refDoc.GetPathSafe().ToLower()))
-						this.mStatuses.Add(refDoc.GetPathSafe().ToLower(), null);
+					if(!statuses.ContainsKey(refDoc.GetPathSafe().ToLower()))
+						statuses.Add(refDoc.GetPathSafe().ToLower(), null);
 			}
-			Addin.Vault.GetDocumentStatuses(this.mStatuses);
+			Addin.Vault.GetDocumentStatuses(statuses);
 		}
 		private System.Windows.Forms.TreeNode createFromDocument(SpaceClaim.Api.V9.Document doc) {
 			//quick abort of whole operetion if remove document is given -

@@ -82,7 +82,7 @@ namespace SpaceClaimAddIn.UI
         /// </summary>
         void LocalizeDialog()
         {
-            this.Name = Resources.SynchConflictsDlg_DialogTitle;
+            this.Text = Resources.SynchConflictsDlg_DialogTitle;
             mConflictsDataGridView.Columns[FILENAME_COLUMN_INDEX].HeaderText = Resources.SynchConflictsDlg_FilesListColumnTitle_FilePath;
             mConflictsDataGridView.Columns[ACTION_COLUMN_INDEX].HeaderText = Resources.SynchConflictsDlg_FilesListColumnTitle_Action;
             mConflictsDataGridView.Columns[CONFLICT_TYPE_COLUMN_INDEX].HeaderText = Resources.SynchConflictsDlg_FilesListColumnTitle_ConflictType;

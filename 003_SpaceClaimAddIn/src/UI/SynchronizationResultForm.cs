@@ -194,7 +194,8 @@ namespace SpaceClaimAddIn.UI
 		/// </summary>
 		private void ResultItemsListView_Resize(object sender, EventArgs e)
 		{
-			int deltaWidth = Width - mPrevWidth;
+			// Autoscaling in InitializeComponent resizes the list before the first width is stored.
+			int deltaWidth = mPrevWidth == 0 ? 0 : Width - mPrevWidth;
 			int columnIncr = deltaWidth / 2;
 
 			mFilepathColumnHeader.Width += columnIncr;
@@ -208,6 +209,10 @@ namespace SpaceClaimAddIn.UI
 			if (disposing && components != null)
 			{
 				components.Dispose();
+			}
+			if (disposing && mIconsList != null)
+			{
+				mIconsList.Dispose();
 			}
 			base.Dispose(disposing);
 		}

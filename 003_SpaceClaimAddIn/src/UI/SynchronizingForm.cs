@@ -87,7 +87,7 @@ namespace SpaceClaimAddIn.UI
 		/// <summary>
 		/// Важно правильно инициализировать mCurrentAction по умолчанию.
 		/// </summary>
-		SynchronizationAction mCurrentAction = SynchronizationAction.UploadingFiles;
+		SynchronizationAction mCurrentAction = SynchronizationAction.AnalizingServerFiles;
 
 		/// <summary>
 		/// Дополнительный поток, в котором нужно выполнять синхронизацию, чтобы не было блокировок при нажатии кнопок,
@@ -224,6 +224,7 @@ namespace SpaceClaimAddIn.UI
 		public SynchronizingForm(string folderForSynch, DoWorkEventHandler workHandler)
 		{
 			InitializeComponent();
+			LocalizeDialog();
 
 			mSynchWorker = new BackgroundWorker();
 			mSynchWorker.WorkerSupportsCancellation = true;

@@ -166,6 +166,7 @@ internal class VersionHistoryDlg : Form
                 SolidBrush backBrush = new SolidBrush(SystemColors.Highlight);
 
                 e.Graphics.FillRectangle(backBrush, e.Bounds);
+                backBrush.Dispose();
             }
             else
             {
@@ -180,6 +181,8 @@ internal class VersionHistoryDlg : Form
 
             // Add an underline
             e.Graphics.DrawLine(pen, left, bottom - 1, left + size.Width, bottom - 1);
+            pen.Dispose();
+            brush.Dispose();
         }
         else
         {

@@ -1,6 +1,7 @@
 /*
  * Stops a control from repainting for as long as the blocker is alive. The constructor sends
- * WM_SETREDRAW with 0 and Dispose sends it with 1, so a using block brackets the changes.
+ * WM_SETREDRAW with 0 and Dispose sends it with 1 and repaints the control, so a using block
+ * brackets the changes.
  */
 using System;
 using System.Windows.Forms;
@@ -33,6 +34,7 @@ class WinFormsRedrawBlocker : IDisposable
         IntPtr handle = new IntPtr();
         Control.Invoke(new Action(() => { handle = Control.Handle; }));
         Utils.WinAPI.SendMessage(handle, WM_SETREDRAW, 1, 0);
+        Control.Invoke(new Action(() => Control.Invalidate(true)));
     }
     #endregion
 

@@ -706,18 +706,20 @@ namespace SpaceClaimAddIn.UI
                     MessageBox.Show(string.Format(Properties.Resources.WorkSpaceForm_ServerNotFound, server.Name));
                 });
             }
-
-            executeUICode(() =>
-                {
-                    mFolders_pic.Visible = false;
-                    mFolders_tree.Enabled = true;
-                    mFiles_list.Enabled = true;
-                    mSyncAll_btn.Enabled = true;
-                    if (folderToactivateRelativePath != null)
+            finally
+            {
+                executeUICode(() =>
                     {
-                        this.mFolders_tree.SelectedNode = mFolders_tree.Nodes.Descendents().Cast<FolderNode>().Where(node => node.FolderPath == folderToactivateRelativePath).FirstOrDefault();
-                    }
-                });
+                        mFolders_pic.Visible = false;
+                        mFolders_tree.Enabled = true;
+                        mFiles_list.Enabled = true;
+                        mSyncAll_btn.Enabled = true;
+                        if (folderToactivateRelativePath != null)
+                        {
+                            this.mFolders_tree.SelectedNode = mFolders_tree.Nodes.Descendents().Cast<FolderNode>().Where(node => node.FolderPath == folderToactivateRelativePath).FirstOrDefault();
+                        }
+                    });
+            }
         }
 
         /// <summary>

@@ -72,7 +72,9 @@ namespace SpaceClaimAddIn.UI
                     }
                 }
             }
-            return new Region(gp);
+            var region = new Region(gp);
+            gp.Dispose();
+            return region;
         }
 
         public static string GetNameFromRelativePath(this string path)
