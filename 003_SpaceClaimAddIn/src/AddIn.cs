@@ -294,6 +294,8 @@ namespace SpaceClaimAddIn
                 }
                 else
                 {
+                    if (!File.Exists(path + Path.DirectorySeparatorChar + "Help.en.chm"))
+                        throw new global::SpaceClaimAddIn.Server.FileNotFoundException();
                     inProcess = openWithShell(path + Path.DirectorySeparatorChar + "Help.en.chm");
                 }
                 if (inProcess != null)

@@ -266,8 +266,11 @@ namespace SpaceClaimAddIn
                         {
                             checkedInFile.UpdateDependency(fileDependecies.ToArray(), rootNode.Value.FileStatus.Contents);
                         }
-                        catch
+                        catch (Exception e)
                         {
+                            Log.Trace(e);
+                            MessageBox.Show(Resources.SharePointVault_CanntCheckInFile + " " + rootNode.Value.FileName, Resources.Addin_MsgBoxTitle,
+                                            MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         }
                     }
 

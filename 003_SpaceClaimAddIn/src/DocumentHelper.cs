@@ -200,7 +200,7 @@ namespace SpaceClaimAddIn
             {
                 var isParent = output.Any(parent => isAparentOf(window, parent));
 
-                if (isParent && !output.Contains(window.Document.GetPathSafe().ToLower()))
+                if (isParent && !output.Contains(window.Document.GetPathSafe().ToLower(), StringComparer.OrdinalIgnoreCase))
                 {
                     output.Add(window.Document.GetPathSafe().ToLower());
                 }

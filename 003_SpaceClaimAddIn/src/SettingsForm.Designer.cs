@@ -273,11 +273,12 @@ namespace SpaceClaimAddIn
 
         private void mBrowse_btn_Click(object sender, EventArgs e)
         {
-            var fdb = new FolderBrowserDialog();
-
-            if (fdb.ShowDialog() == DialogResult.OK)
+            using (var fdb = new FolderBrowserDialog())
             {
-                mDraftFolder_text.Text = fdb.SelectedPath;
+                if (fdb.ShowDialog() == DialogResult.OK)
+                {
+                    mDraftFolder_text.Text = fdb.SelectedPath;
+                }
             }
         }
 

@@ -336,6 +336,7 @@ namespace SpaceClaimAddIn
                 Value.NewLocalFilePath = dir + System.IO.Path.DirectorySeparatorChar + fileName + "_" + i + ext;
                 i++;
             }
+            Value.NewLocationFileStatus = Addin.Vault.GetDocumentFileStatus(Value.NewLocalFilePath);
             setWarningForSaveTo(this);
             affectedDocuments.Add(Value.NewLocalFilePath, this);
             return false;
@@ -943,7 +944,7 @@ namespace SpaceClaimAddIn
                 foreach (var child in Children)
                     if (!child.GetCommonCheckForCheckedState(ref countOfEnabled))
                         return false;
-            if (countOfEnabled == 0)
+            if (mParent == null && countOfEnabled == 0)
                 return false;
             return true;
         }
@@ -958,7 +959,7 @@ namespace SpaceClaimAddIn
                 foreach (var child in Children)
                     if (!child.GetCommonDownloadState(ref countOfEnabled))
                         return false;
-            if (countOfEnabled == 0)
+            if (mParent == null && countOfEnabled == 0)
                 return false;
             return true;
         }
@@ -973,7 +974,7 @@ namespace SpaceClaimAddIn
                 foreach (var child in Children)
                     if (!child.GetCommonUploadState(ref countOfEnabled))
                         return false;
-            if (countOfEnabled == 0)
+            if (mParent == null && countOfEnabled == 0)
                 return false;
             return true;
         }
@@ -987,7 +988,7 @@ namespace SpaceClaimAddIn
                 foreach (var child in Children)
                     if (!child.GetCommonRemoveLocalCopyState(ref countOfEnabled))
                         return false;
-            if (countOfEnabled == 0)
+            if (mParent == null && countOfEnabled == 0)
                 return false;
             return true;
         }
@@ -1002,7 +1003,7 @@ namespace SpaceClaimAddIn
                 foreach (var child in Children)
                     if (!child.GetCommonRetainCheckoutState(ref countOfEnabled))
                         return false;
-            if (countOfEnabled == 0)
+            if (mParent == null && countOfEnabled == 0)
                 return false;
             return true;
         }

@@ -72,8 +72,8 @@ namespace SpaceClaimAddIn {
 			System.Drawing.Color textColor = System.Drawing.Color.Black;
 			System.Drawing.Font nodeFont = e.Node.NodeFont;
 			if(nodeFont == null) nodeFont = this.Font;
-			e.Graphics.DrawString(evd_Data.Text, nodeFont,
-			                      new System.Drawing.SolidBrush(textColor), evd_point);
+			using(var textBrush = new System.Drawing.SolidBrush(textColor))
+				e.Graphics.DrawString(evd_Data.Text, nodeFont, textBrush, evd_point);
 		}
 
 		private void mTreeView_DoubleClick(object sender, EventArgs agrs) {

@@ -23,6 +23,7 @@ namespace SpaceClaimAddIn.OpenDocument
 
         private static object CreateTypeInNewDomain(string domainName, string assemblyPath, string typeName)
         {
+            AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
 
             AppDomainSetup domaininfo               = new AppDomainSetup

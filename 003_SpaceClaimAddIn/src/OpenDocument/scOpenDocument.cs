@@ -52,16 +52,14 @@ namespace SpaceClaimAddIn.OpenDocument
         {
             if (!isSettingsServer(bstrDocumentLocation))
                 return false;
-            runProcess(bstrDocumentLocation, false, NoDirSelected, WinAPI.GetForegroundWindow());
-            return true;
+            return runProcess(bstrDocumentLocation, false, NoDirSelected, WinAPI.GetForegroundWindow());
         }
 
         public bool EditDocument2(object pdisp, string bstrDocumentLocation, string varProgID)
         {
             if (!isSettingsServer(bstrDocumentLocation))
                 return false;
-            runProcess(bstrDocumentLocation, false, NoDirSelected, WinAPI.GetForegroundWindow());
-            return true;
+            return runProcess(bstrDocumentLocation, false, NoDirSelected, WinAPI.GetForegroundWindow());
         }
 
         #endregion
@@ -159,6 +157,7 @@ namespace SpaceClaimAddIn.OpenDocument
             if (!mProcessedPaths.Add(Path.GetFullPath(localPath)))
                 return;
             scFileLink sourcePathLink = null;
+            SourceFileNotFoundException notFound = null;
             foreach (string possiblePath in possiblePathes)
                 try
                 {
@@ -168,8 +167,9 @@ namespace SpaceClaimAddIn.OpenDocument
                     Log.WriteLog("Downloaded File " + possiblePath);
                     break;
                 }
-                catch (SourceFileNotFoundException)
+                catch (SourceFileNotFoundException e)
                 {
+                    notFound = e;
                     Log.Trace("Unable to download File " + possiblePath);
                     Log.WriteLog("Unable to download File " + possiblePath);
                 }
@@ -212,6 +212,8 @@ namespace SpaceClaimAddIn.OpenDocument
             {
                 Log.Trace("file  " + localPath + " was not actually saved");
                 Log.WriteLog("file  " + localPath + " was not actually saved");
+                if (sourcePathLink == null)
+                    throw notFound;
             }
 
         }
@@ -316,7 +318,7 @@ namespace SpaceClaimAddIn.OpenDocument
             return folderDialog.SelectedPath + '\\';
         }
 
-        private void runProcess(string sourceFile, bool elevated, string LocalDir, IntPtr ieWindowHandle)
+        private bool runProcess(string sourceFile, bool elevated, string LocalDir, IntPtr ieWindowHandle)
         {
             try
             {
@@ -340,10 +342,12 @@ namespace SpaceClaimAddIn.OpenDocument
                     process.Arguments += " false";
                 process.Arguments += " \"" + LocalDir + "\"";
                 mScStarter = Process.Start(process);
+                return true;
             }
             catch (Exception e)
             {
                 Log.Trace(e);
+                return false;
             }
         }
     }

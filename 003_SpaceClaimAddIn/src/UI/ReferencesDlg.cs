@@ -228,7 +228,7 @@ namespace SpaceClaimAddIn.UI
             Icon = Resources.scDocumentIco;
 
             // images for nodes
-            mDocTypeIconsList = new ImageList();
+            mDocTypeIconsList = new ImageList(components);
 
             // we need only part and assm images in current version;
             mDocTypeIconsList.Images.Add(Resources.PartImg, Color.White);

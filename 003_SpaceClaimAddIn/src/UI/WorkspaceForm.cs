@@ -713,7 +713,7 @@ namespace SpaceClaimAddIn.UI
                         mFolders_pic.Visible = false;
                         mFolders_tree.Enabled = true;
                         mFiles_list.Enabled = true;
-                        mSyncAll_btn.Enabled = true;
+                        UpdateSynchAllButton();
                         if (folderToactivateRelativePath != null)
                         {
                             this.mFolders_tree.SelectedNode = mFolders_tree.Nodes.Descendents().Cast<FolderNode>().Where(node => node.FolderPath == folderToactivateRelativePath).FirstOrDefault();

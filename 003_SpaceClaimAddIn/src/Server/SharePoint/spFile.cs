@@ -234,21 +234,26 @@ namespace SpaceClaimAddIn.Server.SharePoint
         private string[] getDependencyFromLocalFile()
         {
             string[] dependencies = null;
+            string path = System.IO.Path.GetTempFileName();
             try
             {
-                string path = System.IO.Path.GetTempFileName();
                 var fClient = new FileClient();
-                fClient.SaveFile(FileStream, path);
-                var stream = new System.IO.FileStream(path, System.IO.FileMode.Open);
-                
-                var document = new scSpaceClaimDocument(stream, false);
-                dependencies = parseDependency(document.Dependencies);
-                stream.Close();                
-                System.IO.File.Delete(path);
+                using (var source = FileStream)
+                    fClient.SaveFile(source, path);
+                using (var stream = new System.IO.FileStream(path, System.IO.FileMode.Open))
+                {
+                    var document = new scSpaceClaimDocument(stream, false);
+                    dependencies = parseDependency(document.Dependencies);
+                    stream.Close();
+                }
             }
             catch (Exception ex)
             {
                 Log.Trace(ex);
+            }
+            finally
+            {
+                System.IO.File.Delete(path);
             }
             return dependencies;
         }
