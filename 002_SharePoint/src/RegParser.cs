@@ -27,8 +27,9 @@ namespace SharePoint
                                                                                                             OperationType.Unregister,
                                                                                                             OperationType.Status));        
             }
-            catch (Exception) {
-                System.Console.WriteLine("Failed to complete operation.");                
+            catch (Exception e) {
+                System.Console.WriteLine("Failed to complete operation. " + e.Message);
+                Environment.ExitCode = 1;
             }
         
         }
@@ -72,7 +73,10 @@ namespace SharePoint
             SPWebService contentService = SPWebService.ContentService;
 
             if(contentService == null)
+            {
                 System.Console.WriteLine("Unable to obtain ContentService.");
+                return;
+            }
 
             Dictionary<String, SPDocumentParser> registeredParsers = contentService.PluggableParsers;
             SPDocumentParser parser = new SPDocumentParser(progId, extension);
