@@ -42,6 +42,7 @@ namespace ActiveX
             }
             catch (ArgumentException ex)
             {
+                Log.Trace(ex);
                 if (args == null)
                 {
                     Log.Trace("No arguments passed");
@@ -133,6 +134,7 @@ namespace ActiveX
                 }
                 if (IsActiveXProcess(p))
                     return p;
+                p.Dispose();
                 return null;
             }
             return null;
