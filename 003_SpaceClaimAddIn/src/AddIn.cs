@@ -69,7 +69,7 @@ namespace SpaceClaimAddIn
                         bool dialogIsAlwaysSilent = false;
                         try
                         {
-                            dialogIsAlwaysSilent = extesnison.GetSettings(rootNode.File.Server).AlwaysSelectAllRefernces; // dialog is silent when this option is selected
+                            dialogIsAlwaysSilent = Extensions.GetSettings(rootNode.File.Server).AlwaysSelectAllRefernces; // dialog is silent when this option is selected
                         }
                         catch (Exception e)
                         {
@@ -141,7 +141,7 @@ namespace SpaceClaimAddIn
                 IFile sp_file = SpaceClaimAddIn.Addin.Vault.GetFileByLocalPath(rootNode.Value.LocalFilePath);
                 using (Stream stream = sp_file.FileStream)
                     new FileClient().SaveFile(stream, rootNode.Value.LocalFilePath);
-                extesnison.UpdateLocalDate(sp_file, null);
+                Extensions.UpdateLocalDate(sp_file, null);
                 if (DocumentHelper.GetWindowsByLocalPath(rootNode.Value.LocalFilePath).Any())
                 {
                     reopen.Add(rootNode.Value.LocalFilePath);
@@ -252,7 +252,7 @@ namespace SpaceClaimAddIn
                         stream.Close();
                     }
 
-                    extesnison.UpdateLocalDate(data.File, null);
+                    Extensions.UpdateLocalDate(data.File, null);
                     
                 }
             }
@@ -364,11 +364,11 @@ namespace SpaceClaimAddIn
 
                     mTargetServer = (mWorkspaceForm.ResultServer);
 
-                    mTargetFolder = (extesnison.GetLocalPath(mWorkspaceForm.ResultFolder));
+                    mTargetFolder = (Extensions.GetLocalPath(mWorkspaceForm.ResultFolder));
 
                     mSourceFolder = DocumentHelper.GetPathSafe(addin.ActiveDoc).Substring(0, DocumentHelper.GetPathSafe(addin.ActiveDoc).Length - Path.GetFileName(DocumentHelper.GetPathSafe(addin.ActiveDoc)).Length);
 
-                    TreeData rootNode = TreeData.CreateSaveToSP(addin.ActiveDoc, mWorkspaceForm.ResultServer,extesnison.GetLocalPath(mWorkspaceForm.ResultFolder), mWorkspaceForm.ResultFileName, _waitDialog);
+                    TreeData rootNode = TreeData.CreateSaveToSP(addin.ActiveDoc, mWorkspaceForm.ResultServer,Extensions.GetLocalPath(mWorkspaceForm.ResultFolder), mWorkspaceForm.ResultFileName, _waitDialog);
                     if (_waitDialog.IsCanceled)
                     {
                         return;
@@ -467,7 +467,7 @@ namespace SpaceClaimAddIn
                 IFile sp_newFile = folder.UploadFile(treeNode.Value.FileName, stream);
                 stream.Close();
                 sp_newFile.Dependencies = null;
-                extesnison.UpdateLocalDate(sp_newFile, null);
+                Extensions.UpdateLocalDate(sp_newFile, null);
             }
             finally
             {
@@ -610,7 +610,7 @@ namespace SpaceClaimAddIn
                 IFile sp_newFile = folder.UploadFile(data.Value.FileName, stream);
 
                 stream.Close();
-                extesnison.UpdateLocalDate(sp_newFile, null);
+                Extensions.UpdateLocalDate(sp_newFile, null);
             }
             finally
             {

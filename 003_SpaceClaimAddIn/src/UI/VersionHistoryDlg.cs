@@ -4,7 +4,7 @@
  * version object in the row's Tag, then localizes the texts and turns on owner drawing and the
  * mouse and selection handlers. The date column is drawn as an underlined blue link and shows a
  * hand cursor under the mouse. A confirmed click writes that version's stream over the active
- * document's file, calls extesnison.UpdateLocalDate, reopens the document and closes the dialog.
+ * document's file, calls Extensions.UpdateLocalDate, reopens the document and closes the dialog.
  * Selection is cleared whenever it changes, so rows do not stay highlighted.
  */
 using System;
@@ -90,7 +90,7 @@ internal class VersionHistoryDlg : Form
                     // open.
                     using (var stream = ver.FileStream)
                         fc.SaveFile(stream, pathToFile);
-                    extesnison.UpdateLocalDate(ver);
+                    Extensions.UpdateLocalDate(ver);
                     DocumentHelper.ReopenDocuments(
                         new string[] { pathToFile },
                         pathToFile);

@@ -7,7 +7,7 @@ using Utils.SpaceClaimDocument;
 
 namespace SpaceClaimAddIn.Server
 {
-    internal static class extesnison
+    internal static class Extensions
     {
         public static ServerSettings GetSettings(this IServer server)
         {
