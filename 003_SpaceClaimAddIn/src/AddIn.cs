@@ -69,7 +69,7 @@ namespace SpaceClaimAddIn
                         bool dialogIsAlwaysSilent = false;
                         try
                         {
-                            dialogIsAlwaysSilent = Extensions.GetSettings(rootNode.File.Server).AlwaysSelectAllRefernces; // dialog is silent when this option is selected
+                            dialogIsAlwaysSilent = Extensions.GetSettings(rootNode.File.Server).AlwaysSelectAllReferences; // dialog is silent when this option is selected
                         }
                         catch (Exception e)
                         {

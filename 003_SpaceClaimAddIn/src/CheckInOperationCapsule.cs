@@ -150,7 +150,7 @@ namespace SpaceClaimAddIn
                 return null;
             }
 
-            List<IFile> fileDependecies = new List<IFile>();
+            List<IFile> fileDependencies = new List<IFile>();
             
             if (rootNode.Value.isProcessed)
             {
@@ -177,7 +177,7 @@ namespace SpaceClaimAddIn
                         dependency = Addin.Vault.GetFileByLocalPath(child.Value.LocalFilePath);
                     }
 
-                    fileDependecies.Add(dependency);
+                    fileDependencies.Add(dependency);
                 }
                 catch (Exception e)
                 {
@@ -249,7 +249,7 @@ namespace SpaceClaimAddIn
 
                         //check-in the existing file together with its dependencies
                         checkedInFile.CheckIn(comments,
-                                              fileDependecies.ToArray(),
+                                              fileDependencies.ToArray(),
                                               rootNode.Value.FileStatus.Contents);
                     }
                     catch (FileNotFoundException)
@@ -264,7 +264,7 @@ namespace SpaceClaimAddIn
                     {
                         try
                         {
-                            checkedInFile.UpdateDependency(fileDependecies.ToArray(), rootNode.Value.FileStatus.Contents);
+                            checkedInFile.UpdateDependency(fileDependencies.ToArray(), rootNode.Value.FileStatus.Contents);
                         }
                         catch (Exception e)
                         {

@@ -132,8 +132,8 @@ namespace SpaceClaimAddIn
                     var client = new Utils.FileClient();
                     client.SaveFile(file.FileStream, rootNode.Value.LocalFilePath);
                     file.UpdateLocalDate();
-                    var pathesToRefreshDocs = DocumentHelper.CalculateCacheDependencies(new string[]{rootNode.Value.LocalFilePath});
-                    foreach (var docPath in pathesToRefreshDocs)
+                    var pathsToRefreshDocs = DocumentHelper.CalculateCacheDependencies(new string[]{rootNode.Value.LocalFilePath});
+                    foreach (var docPath in pathsToRefreshDocs)
                     {
                         if (DocumentHelper.GetWindowsByLocalPath(docPath).Any())
                         {

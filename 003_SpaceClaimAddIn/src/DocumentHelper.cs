@@ -198,7 +198,7 @@ namespace SpaceClaimAddIn
 
             foreach (var window in Window.AllWindows)
             {
-                var isParent = output.Any(parent => isAparentOf(window, parent));
+                var isParent = output.Any(parent => isParentOf(window, parent));
 
                 if (isParent && !output.Contains(window.Document.GetPathSafe().ToLower(), StringComparer.OrdinalIgnoreCase))
                 {
@@ -214,7 +214,7 @@ namespace SpaceClaimAddIn
         /// </summary>
         /// <param name="parentWindow">window of the possible parent document</param>
         /// <param name="childPath">local path of the possible child document</param>
-        static bool isAparentOf(Window parentWindow, string childPath)
+        static bool isParentOf(Window parentWindow, string childPath)
         {
             foreach (var child in parentWindow.Document.GetReferencedDocumentsSafe(true))
             {

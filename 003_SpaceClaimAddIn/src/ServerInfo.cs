@@ -73,7 +73,7 @@ namespace SpaceClaimAddIn
             set { mStartUpIsFired = value; }
         }
 
-        public bool AlwaysSelectAllRefernces
+        public bool AlwaysSelectAllReferences
         {
             get { return mAlwaysSelectAllRefernces; }
             set { mAlwaysSelectAllRefernces = value; }

@@ -92,7 +92,7 @@ namespace SpaceClaimAddIn
                     same &= mLastActiveServer.Location.EqualStrings(mServerLocation_txt.Text);
                     same &= mLastActiveServer.DraftFolder.EqualStrings(mDraftFolder_text.Text);
                     same &= mLastActiveServer.ConnectOnStartUp == mStartupConnect_chk.Checked;
-                    same &= mLastActiveServer.AlwaysSelectAllRefernces == mAllReferences_chk.Checked;
+                    same &= mLastActiveServer.AlwaysSelectAllReferences == mAllReferences_chk.Checked;
                     same &= Utils.Credential.EqualCredentials(UserCredentials, mLastActiveServer.Credential);
 
                     return !same;
@@ -485,7 +485,7 @@ namespace SpaceClaimAddIn
                 mDraftFolder_text.Text = server.DraftFolder;
 
                 mStartupConnect_chk.Checked = server.ConnectOnStartUp;
-                mAllReferences_chk.Checked = server.AlwaysSelectAllRefernces;
+                mAllReferences_chk.Checked = server.AlwaysSelectAllReferences;
 
                 UserCredentials = server.Credential;
             }
@@ -514,7 +514,7 @@ namespace SpaceClaimAddIn
             server.Location = mServerLocation_txt.Text;
             server.DraftFolder =  mDraftFolder_text.Text;
             server.ConnectOnStartUp = mStartupConnect_chk.Checked;
-            server.AlwaysSelectAllRefernces = mAllReferences_chk.Checked;
+            server.AlwaysSelectAllReferences = mAllReferences_chk.Checked;
 
             server.Credential = UserCredentials;
 
@@ -643,7 +643,7 @@ namespace SpaceClaimAddIn
                     updateServer(ActiveServer);
                 }
 
-                updateProductSerttings();
+                updateProductSettings();
                 return true;
             }
 
@@ -654,7 +654,7 @@ namespace SpaceClaimAddIn
             }
         }
 
-        private void updateProductSerttings()
+        private void updateProductSettings()
         {
             try
             {

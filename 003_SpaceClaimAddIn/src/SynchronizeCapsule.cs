@@ -135,7 +135,7 @@ namespace SpaceClaimAddIn
             mMainGuiDisp = System.Threading.SynchronizationContext.Current;
 
             //first stage analysis
-            SynchAnalysisResult synchAnResult = AnalizeContentForSynch(folderForSynch);
+            SynchAnalysisResult synchAnResult = AnalyzeContentForSynch(folderForSynch);
 
             //analize of first stage result
             if (synchAnResult == SynchAnalysisResult.CancelledOnConflictsStage)
@@ -481,7 +481,7 @@ namespace SpaceClaimAddIn
       /// <summary>
       /// Makes analysis of current vault content and generates list of conflicts
       /// </summary>
-      private SynchAnalysisResult AnalizeContentForSynch(string folderForSynch)
+      private SynchAnalysisResult AnalyzeContentForSynch(string folderForSynch)
       {
          // Shows a cancellable wait form during analysis; cancellation is checked only after
          // GetSynchronizationInfo returns.

@@ -104,7 +104,7 @@ namespace SpaceClaimAddIn
             setWarning(data, type);
 
             data.Value.CheckedState = new CheckedStateValue();
-            data.Value.CheckedState.Checked = Addin.ActiveServer != null && Addin.ActiveServer.GetSettings().AlwaysSelectAllRefernces;
+            data.Value.CheckedState.Checked = Addin.ActiveServer != null && Addin.ActiveServer.GetSettings().AlwaysSelectAllReferences;
             data.Value.CheckedState.Enabled = !data.Value.Status.IsWarning;
             if (!data.Value.CheckedState.Enabled)
                 data.Value.CheckedState.Checked = false;
@@ -181,7 +181,7 @@ namespace SpaceClaimAddIn
                     }
                 }
                 data.Value.CheckedState = new CheckedStateValue();
-                data.Value.CheckedState.Checked = Addin.ActiveServer.GetSettings().AlwaysSelectAllRefernces;
+                data.Value.CheckedState.Checked = Addin.ActiveServer.GetSettings().AlwaysSelectAllReferences;
                 data.Value.CheckedState.Enabled = !data.Value.Status.IsWarning;
                 if (!data.Value.CheckedState.Enabled)
                     data.Value.CheckedState.Checked = false;
@@ -245,7 +245,7 @@ namespace SpaceClaimAddIn
                         data.Value.Status.Message += ". " + Resources.OpenFromSP_NoLocalCopy;
                 }
                 data.Value.CheckedState = new CheckedStateValue();
-                data.Value.CheckedState.Checked = file.Server.GetSettings().AlwaysSelectAllRefernces;
+                data.Value.CheckedState.Checked = file.Server.GetSettings().AlwaysSelectAllReferences;
                 data.Value.CheckedState.Enabled = !data.Value.Status.IsWarning;
                 if (!data.Value.CheckedState.Enabled)
                     data.Value.CheckedState.Checked = false;
@@ -276,10 +276,10 @@ namespace SpaceClaimAddIn
             return data;
         }
 
-        public void ProcessNewLocations(SortedDictionary<string, TreeData> affectedNewLoactions = null, SortedSet<string> curLocations = null)
+        public void ProcessNewLocations(SortedDictionary<string, TreeData> affectedNewLocations = null, SortedSet<string> curLocations = null)
         {
-            if (affectedNewLoactions == null)
-                affectedNewLoactions = new SortedDictionary<string, TreeData>();
+            if (affectedNewLocations == null)
+                affectedNewLocations = new SortedDictionary<string, TreeData>();
             if (curLocations == null)
             {
                 curLocations = new SortedSet<string>();
@@ -288,20 +288,20 @@ namespace SpaceClaimAddIn
             bool isProcessed = false;
             if (curLocations.Contains(Value.NewLocalFilePath) && Value.NewLocalFilePath != Value.LocalFilePath)
             {
-                isProcessed = UpdateNewLocation(affectedNewLoactions, curLocations);
+                isProcessed = UpdateNewLocation(affectedNewLocations, curLocations);
             }
-            else if (affectedNewLoactions.ContainsKey(Value.NewLocalFilePath))
+            else if (affectedNewLocations.ContainsKey(Value.NewLocalFilePath))
             {
-                isProcessed = UpdateNewLocation(affectedNewLoactions, curLocations);
+                isProcessed = UpdateNewLocation(affectedNewLocations, curLocations);
             }
             else
             {
-                affectedNewLoactions.Add(Value.NewLocalFilePath, this);
+                affectedNewLocations.Add(Value.NewLocalFilePath, this);
             }
             if (!isProcessed)
             {
                 for (int i = 0; i < this.Children.Count; i++)
-                    Children[i].ProcessNewLocations(affectedNewLoactions, curLocations);
+                    Children[i].ProcessNewLocations(affectedNewLocations, curLocations);
             }
         }
 
@@ -575,14 +575,14 @@ namespace SpaceClaimAddIn
                 return null;
             targetDir = targetDir.MakeEndWithSeparator(true);
             TreeData data = CreateFromDocBase(doc, ReferencesDlg.ReferencesDialogType.SaveTo);
-            data.Value.CheckedState.Checked = server.GetSettings().AlwaysSelectAllRefernces;
+            data.Value.CheckedState.Checked = server.GetSettings().AlwaysSelectAllReferences;
             if (targetFilename != null)
             {
                 data.Value.NewLocalFilePath = targetDir + targetFilename;
                 data.Value.NewLocationFileStatus = Addin.Vault.GetDocumentFileStatus(data.Value.NewLocalFilePath);
                 data.Value.FileStatus = Addin.Vault.GetDocumentFileStatus(data.Value.LocalFilePath);
                 setWarningForSaveTo(data);
-                data.Value.CheckedState.Checked = server.GetSettings().AlwaysSelectAllRefernces;
+                data.Value.CheckedState.Checked = server.GetSettings().AlwaysSelectAllReferences;
             }
             
             waitDialog.CurrentFileName = data.Value.FileName;
@@ -604,15 +604,15 @@ namespace SpaceClaimAddIn
                     if (waitDialog.IsCanceled)
                         return null;
                     var dir = string.IsNullOrEmpty(DocumentHelper.GetPathSafe(doc))?"":System.IO.Path.GetDirectoryName(DocumentHelper.GetPathSafe(doc));
-                    var depencency = new scDependency(dir, DocumentHelper.GetPathSafe(dependency));
+                    var target = new scDependency(dir, DocumentHelper.GetPathSafe(dependency));
                     string childTargetDirResult = string.Empty;
-                    if (depencency.IsInSubFolder)
+                    if (target.IsInSubFolder)
                     {
-                        childTargetDirResult = targetDir + depencency.RelativeTargetPath + System.IO.Path.GetFileName(DocumentHelper.GetPathSafe(dependency));
+                        childTargetDirResult = targetDir + target.RelativeTargetPath + System.IO.Path.GetFileName(DocumentHelper.GetPathSafe(dependency));
                     }
                     else
                     {
-                        var commonTargetDir = scDependency.ComobinePath(targetDir, depencency.RelativeTargetPath);
+                        var commonTargetDir = scDependency.ComobinePath(targetDir, target.RelativeTargetPath);
                         if (!IsFolderInDraftFolder(server.GetLocalPath(), commonTargetDir))
                             childTargetDirResult = targetDir + System.IO.Path.GetFileName(DocumentHelper.GetPathSafe(dependency));
                         else
@@ -631,7 +631,7 @@ namespace SpaceClaimAddIn
                     td.Value.NewLocalFilePath = childTargetDirResult;
                     td.Value.NewLocationFileStatus = Addin.Vault.GetDocumentFileStatus(td.Value.NewLocalFilePath);
                     td.Value.FileStatus = Addin.Vault.GetDocumentFileStatus(td.Value.LocalFilePath);
-                    td.Value.CheckedState.Checked = server.GetSettings().AlwaysSelectAllRefernces;
+                    td.Value.CheckedState.Checked = server.GetSettings().AlwaysSelectAllReferences;
                     setWarningForSaveTo(td);
 
                     td.Value.CheckedState.Enabled = !td.Value.Status.IsWarning;
@@ -807,7 +807,7 @@ namespace SpaceClaimAddIn
 
             data.Value.Upload = new CheckedStateValue();
             data.Value.Upload.Enabled = !data.Value.Status.IsWarning;
-            data.Value.Upload.Checked = Addin.ActiveServer.GetSettings().AlwaysSelectAllRefernces;
+            data.Value.Upload.Checked = Addin.ActiveServer.GetSettings().AlwaysSelectAllReferences;
             if (newPath != null)
             {
                 data.Value.NewLocalFilePath = newPath;
@@ -840,7 +840,7 @@ namespace SpaceClaimAddIn
                 }
             }
             data.Value.CheckedState = new CheckedStateValue();
-            data.Value.CheckedState.Checked = Addin.ActiveServer.GetSettings().AlwaysSelectAllRefernces && !data.Value.Status.IsWarning;
+            data.Value.CheckedState.Checked = Addin.ActiveServer.GetSettings().AlwaysSelectAllReferences && !data.Value.Status.IsWarning;
             data.Value.CheckedState.Enabled = !data.Value.Status.IsWarning;
 
             var childs = new List<TreeData>();

@@ -76,7 +76,7 @@ namespace SpaceClaimAddIn {
 				e.Graphics.DrawString(evd_Data.Text, nodeFont, textBrush, evd_point);
 		}
 
-		private void mTreeView_DoubleClick(object sender, EventArgs agrs) {
+		private void mTreeView_DoubleClick(object sender, EventArgs args) {
 			if(this.mDocument_tree.SelectedNode != null &&
 				this.mDocument_tree.SelectedNode.Tag is NodeData) {
 

@@ -12,11 +12,11 @@ namespace SpaceClaimAddIn.OpenDocument
         public static APIHelper CreateTypeInNewDomain(string domainName)
         {
             Thread.Sleep(10000);
-            Type currenType = typeof(APIHelper);
+            Type currentType = typeof(APIHelper);
 
             var worker      = (APIHelper)CreateTypeInNewDomain(domainName, 
-                                                           currenType.Assembly.Location, 
-                                                           currenType.FullName);
+                                                           currentType.Assembly.Location, 
+                                                           currentType.FullName);
 
             return worker;
         }
@@ -26,17 +26,17 @@ namespace SpaceClaimAddIn.OpenDocument
             AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
 
-            AppDomainSetup domaininfo               = new AppDomainSetup
+            AppDomainSetup domainInfo               = new AppDomainSetup
                                                       {
                                                           AppDomainInitializer          = AssemblyResolveInitializer,
                                                           AppDomainInitializerArguments = new[] { Path.GetDirectoryName(assemblyPath) },
                                                           ApplicationBase               = Path.GetDirectoryName(assemblyPath)
                                                       };
 
-            var adevidence = AppDomain.CurrentDomain.Evidence;
-            var evidence   = new System.Security.Policy.Evidence(adevidence);
+            var currentEvidence = AppDomain.CurrentDomain.Evidence;
+            var evidence   = new System.Security.Policy.Evidence(currentEvidence);
 
-            AppDomain domain = AppDomain.CreateDomain(domainName, evidence, domaininfo);
+            AppDomain domain = AppDomain.CreateDomain(domainName, evidence, domainInfo);
 
             return domain.CreateInstanceAndUnwrap(Assembly.GetExecutingAssembly().FullName, typeName);
         }

@@ -152,13 +152,13 @@ namespace SpaceClaimAddIn.OpenDocument
             return result;
         }
 
-        private void processFile(string[] possiblePathes, string localPath, FileClient fileClient, int ieWindowHandle)
+        private void processFile(string[] possiblePaths, string localPath, FileClient fileClient, int ieWindowHandle)
         {
             if (!mProcessedPaths.Add(Path.GetFullPath(localPath)))
                 return;
             scFileLink sourcePathLink = null;
             SourceFileNotFoundException notFound = null;
-            foreach (string possiblePath in possiblePathes)
+            foreach (string possiblePath in possiblePaths)
                 try
                 {
                     fileClient.DownloadFile(possiblePath, localPath, new IntPtr(ieWindowHandle));
@@ -184,7 +184,7 @@ namespace SpaceClaimAddIn.OpenDocument
                 var doc = new scSpaceClaimDocument(localPath, false);
                 foreach (scDependency dependency in doc.Dependencies)
                 {
-                    string[] depPathes =
+                    string[] dependencyPaths =
                         {
                             sourcePathLink.DirectoryPath + dependency.RelativeTargetWebPath + dependency.FileName,
                             sourcePathLink.DirectoryPath + dependency.FileName
@@ -199,7 +199,7 @@ namespace SpaceClaimAddIn.OpenDocument
                             Log.WriteLog("Dependency path " + dependencyLocalPath + " is outside of " + mWorkingRoot);
                             continue;
                         }
-                        processFile(depPathes, dependencyLocalPath, fileClient, ieWindowHandle);
+                        processFile(dependencyPaths, dependencyLocalPath, fileClient, ieWindowHandle);
                     }
                     catch (Exception e)
                     {

@@ -17,8 +17,8 @@ namespace SpaceClaimAddIn.Server
 		IFileStatus Status { get; }
 
 		void Update(Stream fileStream);
-		void UpdateDependency(IFile[] depedencyFiles, ContentsType type = ContentsType.Indefinite);
-		void CheckIn(string comment, IFile[] depedencyFiles = null, ContentsType type = ContentsType.Indefinite);
+		void UpdateDependency(IFile[] dependencyFiles, ContentsType type = ContentsType.Indefinite);
+		void CheckIn(string comment, IFile[] dependencyFiles = null, ContentsType type = ContentsType.Indefinite);
 		void CheckOut();
 		void DiscardCheckOut();
 	}

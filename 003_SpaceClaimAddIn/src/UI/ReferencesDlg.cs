@@ -448,11 +448,11 @@ namespace SpaceClaimAddIn.UI
                     break;
 
                 case ReferencesDialogType.SaveTo:
-                    AddSaveToDialogColums();
+                    AddSaveToDialogColumns();
                     break;
 
                 case ReferencesDialogType.OpenFrom:
-                    AddOpenFromDialogColums();
+                    AddOpenFromDialogColumns();
                     break;
 
                 case ReferencesDialogType.GetLatestVersion:
@@ -529,7 +529,7 @@ namespace SpaceClaimAddIn.UI
         /// <summary>
         /// Method adds columns for open from dialog
         /// </summary>
-        private void AddOpenFromDialogColums()
+        private void AddOpenFromDialogColumns()
         {
             this.SuspendLayout();   // optimization
 
@@ -544,7 +544,7 @@ namespace SpaceClaimAddIn.UI
         /// <summary>
         /// Method adds columns for save to dialog
         /// </summary>
-        private void AddSaveToDialogColums()
+        private void AddSaveToDialogColumns()
         {
             this.SuspendLayout();   // optimization
 

@@ -17,7 +17,7 @@ namespace SpaceClaimAddIn.UI
             public const string VALUE_MEMBER = "Value";
             public const string DISPLAY_MEMBER = "Text";
 
-            ConflictResolution mReslutionTypeValue;
+            ConflictResolution mResolutionTypeValue;
 
             string mResolutionTypeText;
 
@@ -27,7 +27,7 @@ namespace SpaceClaimAddIn.UI
             /// </summary>
             public ConflictResolution Value
             {
-                get { return mReslutionTypeValue; }
+                get { return mResolutionTypeValue; }
             }
 
             /// <summary>
@@ -45,7 +45,7 @@ namespace SpaceClaimAddIn.UI
             /// <param name="resolution"></param>
             public ResolutionWrapper(ConflictResolution resolution)
             {
-                mReslutionTypeValue = resolution;
+                mResolutionTypeValue = resolution;
                 mResolutionTypeText = Conflict.ResolutionsMap[resolution];
             }
         }

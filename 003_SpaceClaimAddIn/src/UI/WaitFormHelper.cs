@@ -21,7 +21,7 @@ public class WaitFormHelper
 
     public WaitFormHelper()
     {
-        sIsStoped = true;
+        sIsStopped = true;
         sIsAlreadyShown = false;
     }
 
@@ -40,7 +40,7 @@ public class WaitFormHelper
             Thread.Sleep(100);
         }
 
-        sIsStoped = false;
+        sIsStopped = false;
         CurrentFileName = string.Empty;
         Caption = string.Empty;
         Text = string.Empty;
@@ -49,7 +49,7 @@ public class WaitFormHelper
     public void Stop()
     {
         // Stop does nothing when the form is already stopped, so repeated calls are harmless.
-        if(sIsStoped) {
+        if(sIsStopped) {
             return;
         }
         // The form runs on the worker thread, so closing it from another thread goes through
@@ -74,7 +74,7 @@ public class WaitFormHelper
         }
 
         // Resetting both flags lets the next Start begin from a clean state.
-        sIsStoped = true;
+        sIsStopped = true;
         sIsAlreadyShown = false;
     }
 
@@ -200,7 +200,7 @@ public class WaitFormHelper
     }
 
     private static WaitForm sWaitForm;
-    private static bool sIsStoped;
+    private static bool sIsStopped;
     /// <summary>
     /// This is public so WaitForm's Shown handler can set it.
     /// </summary>

@@ -256,7 +256,7 @@ namespace SpaceClaimAddIn.UI
                 // Done before TextChanged is attached, so the copy does not write back into
                 // ResultFileName.
                 this.mFileName_text.Text = this.ResultFileName;
-                this.mServer_combo.SelectedIndexChanged += mSever_combo_SelectedIndexChanged;
+                this.mServer_combo.SelectedIndexChanged += mServer_combo_SelectedIndexChanged;
                 this.mFiles_list.SelectedIndexChanged += mFiles_list_SelectedIndexChanged;
                 this.mFileName_text.TextChanged += mFileName_text_TextChanged;
                 this.mActionButton.Click += mActionButton_Click;
@@ -298,7 +298,7 @@ namespace SpaceClaimAddIn.UI
         /// A new worker is used for each change, and any load still running is aborted first. The
         /// file and folder selection are cleared because they belonged to the previous server.
         /// </summary>
-        private void mSever_combo_SelectedIndexChanged(object sender, EventArgs e)
+        private void mServer_combo_SelectedIndexChanged(object sender, EventArgs e)
         {
             resetFolderWorker();
             mFolder_work.RunWorkerAsync();
@@ -353,7 +353,7 @@ namespace SpaceClaimAddIn.UI
                 {
                     FolderNode folder = item.Tag as FolderNode;
 
-                    FolderNode treeNode = this.mFolders_tree.Nodes.Descendents().Where(node => node == folder).
+                    FolderNode treeNode = this.mFolders_tree.Nodes.Descendants().Where(node => node == folder).
                         FirstOrDefault() as FolderNode;
                     treeNode.Expand();
                     mFolders_tree.SelectedNode = treeNode;
@@ -475,8 +475,8 @@ namespace SpaceClaimAddIn.UI
                 this.mFolders_tree.LabelEdit = false;
                 try
                 {
-                    var parrentFolder = this.ResultServer.GetFolderByRelativePath(parent.FolderPath);
-                    IFolder createdNode = parrentFolder.CreateFolder(newName);
+                    var parentFolder = this.ResultServer.GetFolderByRelativePath(parent.FolderPath);
+                    IFolder createdNode = parentFolder.CreateFolder(newName);
                     // The placeholder is a plain TreeNode; it is replaced by a FolderNode built
                     // from the server's own RelativeUrl.
                     e.Node.Remove();
@@ -631,9 +631,9 @@ namespace SpaceClaimAddIn.UI
         /// the UI thread. The controls are disabled and the spinner shown, the connection is
         /// retried until Online, and all items are listed. Root folders are added first and then
         /// every item is merged in by addItem. The final block always re-enables the controls and,
-        /// when folderToactivateRelativePath is given, reselects the matching folder.
+        /// when folderToActivateRelativePath is given, reselects the matching folder.
         /// </summary>
-        private void activateServer(IServer server, string folderToactivateRelativePath = null)
+        private void activateServer(IServer server, string folderToActivateRelativePath = null)
         {
             executeUICode(() =>
                 {
@@ -714,9 +714,9 @@ namespace SpaceClaimAddIn.UI
                         mFolders_tree.Enabled = true;
                         mFiles_list.Enabled = true;
                         UpdateSynchAllButton();
-                        if (folderToactivateRelativePath != null)
+                        if (folderToActivateRelativePath != null)
                         {
-                            this.mFolders_tree.SelectedNode = mFolders_tree.Nodes.Descendents().Cast<FolderNode>().Where(node => node.FolderPath == folderToactivateRelativePath).FirstOrDefault();
+                            this.mFolders_tree.SelectedNode = mFolders_tree.Nodes.Descendants().Cast<FolderNode>().Where(node => node.FolderPath == folderToActivateRelativePath).FirstOrDefault();
                         }
                     });
             }
@@ -962,10 +962,10 @@ namespace SpaceClaimAddIn.UI
             {
                 // The list is copied now so the reopen on close uses this run's documents even if
                 // the shared list changes later.
-                var docsTorefresh = SynchronizeCapsule.DocumentsToRefresh.ToArray();
+                var docsToRefresh = SynchronizeCapsule.DocumentsToRefresh.ToArray();
                 this.FormClosed += (closedSender, ea) =>
                 {
-                    DocumentHelper.ReopenDocuments(docsTorefresh, null);
+                    DocumentHelper.ReopenDocuments(docsToRefresh, null);
                 };
             }
             this.Enabled = true;

@@ -1,7 +1,7 @@
 /*
  * Extension methods that turn Windows Forms collections into lazy sequences, build a screen region
  * from an image's non-background pixels, and take the last segment of a slash-separated path.
- * Descendents walks a tree depth-first and yields each node before its subtree, while the
+ * Descendants walks a tree depth-first and yields each node before its subtree, while the
  * ToEnumerable overloads yield only the direct items.
  */
 using System;
@@ -19,15 +19,15 @@ namespace SpaceClaimAddIn.UI
         /// Recursion nests one iterator per tree level, so nodes come out in pre-order: A, A's
         /// children in full, then A's next sibling.
         /// </summary>
-        public static IEnumerable<TreeNode> Descendents(this TreeNodeCollection nodes)
+        public static IEnumerable<TreeNode> Descendants(this TreeNodeCollection nodes)
         {
             if (nodes.Count > 0)
             {
                 foreach (TreeNode child in nodes)
                 {
                     yield return child;
-                    foreach (TreeNode decendent in child.Nodes.Descendents())
-                        yield return decendent;
+                    foreach (TreeNode descendant in child.Nodes.Descendants())
+                        yield return descendant;
                 }
             }
         }

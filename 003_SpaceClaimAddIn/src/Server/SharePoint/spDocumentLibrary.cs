@@ -76,7 +76,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
 
         public IFolder CreateFolder(string name)
         {
-            return new spFolder(ServerSP, spUtils.CreateFoler(List.RootFolder, name), List);
+            return new spFolder(ServerSP, spUtils.CreateFolder(List.RootFolder, name), List);
         }
 
         public IFile UploadFile(string name, Stream fileStream)

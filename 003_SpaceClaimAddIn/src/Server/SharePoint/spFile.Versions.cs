@@ -32,15 +32,15 @@ namespace SpaceClaimAddIn.Server.SharePoint
             }
         }
 
-        public void CheckIn(string comment, IFile[] depedencyFiles = null, ContentsType type = ContentsType.Indefinite)
+        public void CheckIn(string comment, IFile[] dependencyFiles = null, ContentsType type = ContentsType.Indefinite)
         {
             if (Server.Status != eServerStatus.Connected)
             {
                 throw new ServerNotConnectedException();
             }
-            if (depedencyFiles != null)
+            if (dependencyFiles != null)
             {
-                updateDependencies(depedencyFiles, type);
+                updateDependencies(dependencyFiles, type);
             }
             mFile.CheckIn(comment, SharePoint.CheckinType.MajorCheckIn);
             mFile.Context.ExecuteQuery();

@@ -199,14 +199,14 @@ namespace SpaceClaimAddIn.Server.SharePoint
             mFile = (ParentFolder.UploadFile(mFile.Name, fileStream) as spFile).mFile;
         }    
 
-        public void UpdateDependency(IFile[] depedencyFiles, ContentsType type)
+        public void UpdateDependency(IFile[] dependencyFiles, ContentsType type)
         {
             if (Server.Status != eServerStatus.Connected)
             {
                 throw new ServerNotConnectedException();
             }
 
-            updateDependencies(depedencyFiles,type);
+            updateDependencies(dependencyFiles,type);
         }
 
         public void CheckOut()

@@ -37,7 +37,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
 
         public IFolder CreateFolder(string name)
         {
-            return new spFolder(ServerSP, mFolder.CreateFoler(name), Library);
+            return new spFolder(ServerSP, mFolder.CreateFolder(name), Library);
         }
 
         public IFile UploadFile(string name, Stream fileStream)

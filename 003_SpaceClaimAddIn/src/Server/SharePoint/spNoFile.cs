@@ -60,8 +60,8 @@ namespace SpaceClaimAddIn.Server.SharePoint
         {
             ServerSP = server;
             mFileRelUrl = fileRelUrl;
-            int lastIndx = fileRelUrl.LastIndexOf('/');
-            mFileName = mFileRelUrl.Substring(lastIndx + 1); 
+            int lastIndex = fileRelUrl.LastIndexOf('/');
+            mFileName = mFileRelUrl.Substring(lastIndex + 1); 
         }
 
         public Stream FileStream
@@ -74,7 +74,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
             throw new NotImplementedException();
         }
 
-        public void UpdateDependency(IFile[] depedencyFiles, ContentsType type = ContentsType.Indefinite)
+        public void UpdateDependency(IFile[] dependencyFiles, ContentsType type = ContentsType.Indefinite)
         {
             throw new NotImplementedException();
         }

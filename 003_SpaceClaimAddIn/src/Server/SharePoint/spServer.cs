@@ -11,7 +11,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
 {
     partial class spServer : IServer, IFolder
     {
-        private const int DOC_LIBARY_BASE_TEMPLATE = 101;
+        private const int DOC_LIBRARY_BASE_TEMPLATE = 101;
         string mLocation;
         public event Action<IServer> StatusChanged;
         
@@ -238,7 +238,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
 
         private static bool IsDocumentLibrary(List list)
         {
-            return list.BaseType == BaseType.DocumentLibrary && list.BaseTemplate == DOC_LIBARY_BASE_TEMPLATE && !list.Hidden;
+            return list.BaseType == BaseType.DocumentLibrary && list.BaseTemplate == DOC_LIBRARY_BASE_TEMPLATE && !list.Hidden;
         }
     }
 }

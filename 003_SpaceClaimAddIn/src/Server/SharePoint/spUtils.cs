@@ -23,7 +23,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
         }
 
 
-        public static Folder CreateFoler(this Folder folder, string name)
+        public static Folder CreateFolder(this Folder folder, string name)
         {
             Folder f = GetAllFolders(folder).FirstOrDefault(fold => fold.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
             if (f == null)
