@@ -39,13 +39,13 @@ namespace SpaceClaimAddIn
             try
             {
                 var addin = SpaceClaimAddIn.Addin;
-                var mWorkspaceForm = new WorkspaceForm(addin.Vault.Servers, WorkSpaceFormType.Open);
-                if (mWorkspaceForm.ShowDialog() == DialogResult.OK)
+                var workspaceForm = new WorkspaceForm(addin.Vault.Servers, WorkSpaceFormType.Open);
+                if (workspaceForm.ShowDialog() == DialogResult.OK)
                 {
                     _waitDialog.Start();
                     _waitDialog.Caption = Properties.Resources.OpenFromSP_OpenFromSPOperation;
                     _waitDialog.Text = Properties.Resources.OpenFromSP_CreatingRefTree;
-                    IFile rootFile = mWorkspaceForm.ResultFile;
+                    IFile rootFile = workspaceForm.ResultFile;
 
                     TreeData rootNode = TreeData.CreateOpenFromSP(rootFile, _waitDialog);
                     if (rootNode.Value.CheckedState != null && rootNode.Value.CheckedState.Enabled)
@@ -352,23 +352,23 @@ namespace SpaceClaimAddIn
                 {
                     throw new Exception(Properties.Resources.Addin_Error_NoDocument);
                 }
-                var mWorkspaceForm = new WorkspaceForm(addin.Vault.Servers, WorkSpaceFormType.Save);
-                mWorkspaceForm.ResultFileName = Path.GetFileName(DocumentHelper.GetPathSafe(addin.ActiveDoc));
-                if (mWorkspaceForm.ShowDialog(SpaceClaim.Api.V9.Application.MainWindow) == DialogResult.OK)
+                var workspaceForm = new WorkspaceForm(addin.Vault.Servers, WorkSpaceFormType.Save);
+                workspaceForm.ResultFileName = Path.GetFileName(DocumentHelper.GetPathSafe(addin.ActiveDoc));
+                if (workspaceForm.ShowDialog(SpaceClaim.Api.V9.Application.MainWindow) == DialogResult.OK)
                 {
                     _waitDialog.Start();
                     _waitDialog.Caption = Properties.Resources.SaveToSp_SaveToSpOperation;
                     _waitDialog.Text = Properties.Resources.SaveToSp_CreatingRefTree;
                     
-                    mTargetFileName = mWorkspaceForm.ResultFileName;
+                    mTargetFileName = workspaceForm.ResultFileName;
 
-                    mTargetServer = (mWorkspaceForm.ResultServer);
+                    mTargetServer = (workspaceForm.ResultServer);
 
-                    mTargetFolder = (Extensions.GetLocalPath(mWorkspaceForm.ResultFolder));
+                    mTargetFolder = (Extensions.GetLocalPath(workspaceForm.ResultFolder));
 
                     mSourceFolder = DocumentHelper.GetPathSafe(addin.ActiveDoc).Substring(0, DocumentHelper.GetPathSafe(addin.ActiveDoc).Length - Path.GetFileName(DocumentHelper.GetPathSafe(addin.ActiveDoc)).Length);
 
-                    TreeData rootNode = TreeData.CreateSaveToSP(addin.ActiveDoc, mWorkspaceForm.ResultServer,Extensions.GetLocalPath(mWorkspaceForm.ResultFolder), mWorkspaceForm.ResultFileName, _waitDialog);
+                    TreeData rootNode = TreeData.CreateSaveToSP(addin.ActiveDoc, workspaceForm.ResultServer,Extensions.GetLocalPath(workspaceForm.ResultFolder), workspaceForm.ResultFileName, _waitDialog);
                     if (_waitDialog.IsCanceled)
                     {
                         return;

@@ -46,18 +46,18 @@ namespace SpaceClaimAddIn
                 waitDialog.Caption = Properties.Resources.DiscardCheckOut_DiscardCheckOutOperation;
                 waitDialog.Text = Properties.Resources.DiscardCheckOut_CreatingRefTree;
 
-                var testTree = TreeData.CreateDiscardCheckOut(Addin.ActiveDoc, waitDialog);
+                var refTree = TreeData.CreateDiscardCheckOut(Addin.ActiveDoc, waitDialog);
                 if (waitDialog.IsCanceled)
                 {
                     return;
                 }
-                if (testTree.Value.CheckedState != null && testTree.Value.CheckedState.Enabled)
+                if (refTree.Value.CheckedState != null && refTree.Value.CheckedState.Enabled)
                 {
-                    testTree.Value.CheckedState.Checked = true;
+                    refTree.Value.CheckedState.Checked = true;
                 }
                 var dialogRef = new ReferencesDlg(ReferencesDlg.ReferencesDialogType.UndoCheckOut);
-                testTree.ProcessDuplicates();
-                dialogRef.Tree = testTree;
+                refTree.ProcessDuplicates();
+                dialogRef.Tree = refTree;
                 if (waitDialog.IsCanceled)
                 {
                     return;

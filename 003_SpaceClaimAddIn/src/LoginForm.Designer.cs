@@ -24,25 +24,25 @@ namespace SpaceClaimAddIn
 
         private void InitializeComponent()
         {
-            this.mLabel1 = new System.Windows.Forms.Label();
+            this.mServerLocationLabel = new System.Windows.Forms.Label();
             this.mServerLocationBox = new System.Windows.Forms.ComboBox();
             this.mPictureBox = new System.Windows.Forms.PictureBox();
             this.mUserNameBox = new System.Windows.Forms.TextBox();
-            this.mLabel2 = new System.Windows.Forms.Label();
-            this.mLabel3 = new System.Windows.Forms.Label();
+            this.mUserNameLabel = new System.Windows.Forms.Label();
+            this.mPasswordLabel = new System.Windows.Forms.Label();
             this.mPasswordBox = new System.Windows.Forms.TextBox();
             this.mSignInBtn = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)(this.mPictureBox)).BeginInit();
             this.SuspendLayout();
             // 
-            // mLabel1
+            // mServerLocationLabel
             // 
-            this.mLabel1.AutoSize = true;
-            this.mLabel1.Location = new System.Drawing.Point(12, 9);
-            this.mLabel1.Name = "mLabel1";
-            this.mLabel1.Size = new System.Drawing.Size(172, 13);
-            this.mLabel1.TabIndex = 0;
-            this.mLabel1.Text = "Specify SharePoint server location:";
+            this.mServerLocationLabel.AutoSize = true;
+            this.mServerLocationLabel.Location = new System.Drawing.Point(12, 9);
+            this.mServerLocationLabel.Name = "mServerLocationLabel";
+            this.mServerLocationLabel.Size = new System.Drawing.Size(172, 13);
+            this.mServerLocationLabel.TabIndex = 0;
+            this.mServerLocationLabel.Text = "Specify SharePoint server location:";
             // 
             // mServerLocationBox
             // 
@@ -70,23 +70,23 @@ namespace SpaceClaimAddIn
             this.mUserNameBox.Size = new System.Drawing.Size(230, 20);
             this.mUserNameBox.TabIndex = 3;
             // 
-            // mLabel2
+            // mUserNameLabel
             // 
-            this.mLabel2.AutoSize = true;
-            this.mLabel2.Location = new System.Drawing.Point(97, 49);
-            this.mLabel2.Name = "mLabel2";
-            this.mLabel2.Size = new System.Drawing.Size(61, 13);
-            this.mLabel2.TabIndex = 4;
-            this.mLabel2.Text = "User name:";
+            this.mUserNameLabel.AutoSize = true;
+            this.mUserNameLabel.Location = new System.Drawing.Point(97, 49);
+            this.mUserNameLabel.Name = "mUserNameLabel";
+            this.mUserNameLabel.Size = new System.Drawing.Size(61, 13);
+            this.mUserNameLabel.TabIndex = 4;
+            this.mUserNameLabel.Text = "User name:";
             // 
-            // mLabel3
+            // mPasswordLabel
             // 
-            this.mLabel3.AutoSize = true;
-            this.mLabel3.Location = new System.Drawing.Point(97, 88);
-            this.mLabel3.Name = "mLabel3";
-            this.mLabel3.Size = new System.Drawing.Size(56, 13);
-            this.mLabel3.TabIndex = 5;
-            this.mLabel3.Text = "Password:";
+            this.mPasswordLabel.AutoSize = true;
+            this.mPasswordLabel.Location = new System.Drawing.Point(97, 88);
+            this.mPasswordLabel.Name = "mPasswordLabel";
+            this.mPasswordLabel.Size = new System.Drawing.Size(56, 13);
+            this.mPasswordLabel.TabIndex = 5;
+            this.mPasswordLabel.Text = "Password:";
             // 
             // mPasswordBox
             // 
@@ -113,12 +113,12 @@ namespace SpaceClaimAddIn
             this.ClientSize = new System.Drawing.Size(337, 166);
             this.Controls.Add(this.mSignInBtn);
             this.Controls.Add(this.mPasswordBox);
-            this.Controls.Add(this.mLabel3);
-            this.Controls.Add(this.mLabel2);
+            this.Controls.Add(this.mPasswordLabel);
+            this.Controls.Add(this.mUserNameLabel);
             this.Controls.Add(this.mUserNameBox);
             this.Controls.Add(this.mPictureBox);
             this.Controls.Add(this.mServerLocationBox);
-            this.Controls.Add(this.mLabel1);
+            this.Controls.Add(this.mServerLocationLabel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
@@ -134,12 +134,12 @@ namespace SpaceClaimAddIn
 
         #endregion
 
-        private System.Windows.Forms.Label mLabel1;
+        private System.Windows.Forms.Label mServerLocationLabel;
         private System.Windows.Forms.ComboBox mServerLocationBox;
         private System.Windows.Forms.PictureBox mPictureBox;
         private System.Windows.Forms.TextBox mUserNameBox;
-        private System.Windows.Forms.Label mLabel2;
-        private System.Windows.Forms.Label mLabel3;
+        private System.Windows.Forms.Label mUserNameLabel;
+        private System.Windows.Forms.Label mPasswordLabel;
         private System.Windows.Forms.TextBox mPasswordBox;
         private System.Windows.Forms.Button mSignInBtn;
     }

@@ -58,9 +58,9 @@ namespace SpaceClaimAddIn
         private void LocalizeDialog()
         {
             Text = global::SpaceClaimAddIn.Properties.Resources.LoginForm_Caption;
-            mLabel1.Text = global::SpaceClaimAddIn.Properties.Resources.LoginForm_ServerLocation;
-            mLabel2.Text = global::SpaceClaimAddIn.Properties.Resources.LoginForm_UserName;
-            mLabel3.Text = global::SpaceClaimAddIn.Properties.Resources.LoginForm_Password;
+            mServerLocationLabel.Text = global::SpaceClaimAddIn.Properties.Resources.LoginForm_ServerLocation;
+            mUserNameLabel.Text = global::SpaceClaimAddIn.Properties.Resources.LoginForm_UserName;
+            mPasswordLabel.Text = global::SpaceClaimAddIn.Properties.Resources.LoginForm_Password;
             mSignInBtn.Text = global::SpaceClaimAddIn.Properties.Resources.LoginForm_SignIn;
         }
     }

@@ -95,7 +95,7 @@ namespace SpaceClaimAddIn
       /// Synchronization context of the thread that ran OnExecute; worker code uses it to run SpaceClaim window
       /// and server folder calls on that thread.
       /// </summary>
-      private System.Threading.SynchronizationContext mMainGuiDisp;
+      private System.Threading.SynchronizationContext mMainGuiContext;
       #endregion Variables
 
       #region Properties
@@ -131,8 +131,8 @@ namespace SpaceClaimAddIn
             if (!string.IsNullOrEmpty(folderForSynch))
                folderForSynch = Addin.Settings.ServersSettings[ActiveServer.Name].DraftFolder + Path.DirectorySeparatorChar + folderForSynch;
 
-            //attach mMainGuiDisp
-            mMainGuiDisp = System.Threading.SynchronizationContext.Current;
+            //attach mMainGuiContext
+            mMainGuiContext = System.Threading.SynchronizationContext.Current;
 
             //first stage analysis
             SynchAnalysisResult synchAnResult = AnalyzeContentForSynch(folderForSynch);
@@ -252,7 +252,7 @@ namespace SpaceClaimAddIn
                IFolder targetFolder = null;
 
                //get the IFolder for specified path or creates new IFolder
-               mMainGuiDisp.Send(state =>
+               mMainGuiContext.Send(state =>
                {
                   try
                   {
@@ -589,7 +589,7 @@ namespace SpaceClaimAddIn
       {
          List<string> openedFiles = new List<string>();
          //enumerating SpaceClaim windows from MainGui thread
-         mMainGuiDisp.Send(state =>
+         mMainGuiContext.Send(state =>
          {
             foreach (Window window in Window.AllWindows)
             {

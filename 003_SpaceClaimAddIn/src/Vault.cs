@@ -153,10 +153,10 @@ namespace SpaceClaimAddIn
 
     public void UpdateVault(ServerSettings[] settings)
     {
-      var locationsToRemove = settings.Select(setting => setting.Location);
+      var locationsToKeep = settings.Select(setting => setting.Location);
       foreach (var server in mServers.ToArray())
       {
-        if (!locationsToRemove.Contains(server.Name))
+        if (!locationsToKeep.Contains(server.Name))
         {
           mServers.Remove(server);
         }
@@ -255,11 +255,11 @@ namespace SpaceClaimAddIn
         while (server.Status != eServerStatus.Connected)
         {
           //Employ user to provide credential
-          bool isDefault = true;
-          NetworkCredential credential = Utils.Credential.GetCredentialsFromUser(server.Name, true, ref isDefault, Utils.WinAPI.GetForegroundWindow());
+          bool saveCredential = true;
+          NetworkCredential credential = Utils.Credential.GetCredentialsFromUser(server.Name, true, ref saveCredential, Utils.WinAPI.GetForegroundWindow());
           if ((credential != null) && tryConnect(server, credential))
           {
-            if (isDefault)
+            if (saveCredential)
             {
               setCredential(server, credential);
             }

@@ -42,38 +42,38 @@ namespace SpaceClaimAddIn {
 		
 		#region PRIVATE
 		private void mDocument_tree_DrawNode(object sender, System.Windows.Forms.DrawTreeNodeEventArgs e) {
-			NodeData evd_Data;
-			System.Drawing.Rectangle evd_boundBox;
-			System.Drawing.Point evd_point;
-			const int evd_offset = 3;
+			NodeData data;
+			System.Drawing.Rectangle bounds;
+			System.Drawing.Point point;
+			const int offset = 3;
 			
-			evd_Data = (NodeData)e.Node.Tag;
-			if(evd_Data == null) return;
+			data = (NodeData)e.Node.Tag;
+			if(data == null) return;
 			
-			evd_boundBox = e.Bounds;
-			evd_point = new System.Drawing.Point(evd_boundBox.Left, evd_boundBox.Top);
+			bounds = e.Bounds;
+			point = new System.Drawing.Point(bounds.Left, bounds.Top);
 			
-			evd_point.X += evd_offset;
+			point.X += offset;
 			
-			if(evd_Data.FirstIcon != null) {
-				System.Drawing.Point item = evd_point;
-				item.Y += (evd_boundBox.Height - evd_Data.FirstIcon.Height) / 2;
-				e.Graphics.DrawImage(evd_Data.FirstIcon, item);
-				evd_point.X = evd_point.X + evd_Data.FirstIcon.Width + evd_offset;
+			if(data.FirstIcon != null) {
+				System.Drawing.Point item = point;
+				item.Y += (bounds.Height - data.FirstIcon.Height) / 2;
+				e.Graphics.DrawImage(data.FirstIcon, item);
+				point.X = point.X + data.FirstIcon.Width + offset;
 			}
 			
-			if(evd_Data.SecondIcon != null) {
-				System.Drawing.Point item = evd_point;
-				item.Y += (evd_boundBox.Height - evd_Data.SecondIcon.Height) / 2;
-				e.Graphics.DrawImage(evd_Data.SecondIcon, item);
-				evd_point.X = evd_point.X + evd_Data.SecondIcon.Width + evd_offset;
+			if(data.SecondIcon != null) {
+				System.Drawing.Point item = point;
+				item.Y += (bounds.Height - data.SecondIcon.Height) / 2;
+				e.Graphics.DrawImage(data.SecondIcon, item);
+				point.X = point.X + data.SecondIcon.Width + offset;
 			}
 
 			System.Drawing.Color textColor = System.Drawing.Color.Black;
 			System.Drawing.Font nodeFont = e.Node.NodeFont;
 			if(nodeFont == null) nodeFont = this.Font;
 			using(var textBrush = new System.Drawing.SolidBrush(textColor))
-				e.Graphics.DrawString(evd_Data.Text, nodeFont, textBrush, evd_point);
+				e.Graphics.DrawString(data.Text, nodeFont, textBrush, point);
 		}
 
 		private void mTreeView_DoubleClick(object sender, EventArgs args) {

@@ -290,14 +290,14 @@ namespace SpaceClaimAddIn.OpenDocument
 
         private string getDestinationDir(string sourceLink, AddinSettings settings, FileClient client, int ieWindowHandle)
         {
-            var scFileLink = new scFileLink(sourceLink);
+            var fileLink = new scFileLink(sourceLink);
             string redirectTo;
-            if (settings.ServersSettings[scFileLink.ServerName] != null)
+            if (settings.ServersSettings[fileLink.ServerName] != null)
             {
 
-                redirectTo = settings.ServersSettings[scFileLink.ServerName].DraftFolder.MakeEndWithSeparator() +
-                             scFileLink.LibraryName.MakeEndWithSeparator() + scFileLink.LocalPath;
-                client.AddCredentials(settings.ServersSettings[scFileLink.ServerName].Credential);
+                redirectTo = settings.ServersSettings[fileLink.ServerName].DraftFolder.MakeEndWithSeparator() +
+                             fileLink.LibraryName.MakeEndWithSeparator() + fileLink.LocalPath;
+                client.AddCredentials(settings.ServersSettings[fileLink.ServerName].Credential);
             }
             else
             {
@@ -318,30 +318,30 @@ namespace SpaceClaimAddIn.OpenDocument
             return folderDialog.SelectedPath + '\\';
         }
 
-        private bool runProcess(string sourceFile, bool elevated, string LocalDir, IntPtr ieWindowHandle)
+        private bool runProcess(string sourceFile, bool elevated, string localDir, IntPtr ieWindowHandle)
         {
             try
             {
                 Log.Trace("Running Process");
-                var process = new ProcessStartInfo();
-                process.CreateNoWindow = true;
-                process.FileName = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath).MakeEndWithSeparator() + EXE_NAME;
-                process.Arguments = "\"" + (sourceFile ?? string.Empty).Replace("\"", string.Empty) + "\"";
-                process.Arguments += " " + ieWindowHandle.ToInt32();
+                var startInfo = new ProcessStartInfo();
+                startInfo.CreateNoWindow = true;
+                startInfo.FileName = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath).MakeEndWithSeparator() + EXE_NAME;
+                startInfo.Arguments = "\"" + (sourceFile ?? string.Empty).Replace("\"", string.Empty) + "\"";
+                startInfo.Arguments += " " + ieWindowHandle.ToInt32();
                 if (mScStarter != null && !mScStarter.HasExited)
-                    process.Arguments += " " + mScStarter.Id;
+                    startInfo.Arguments += " " + mScStarter.Id;
                 else
-                    process.Arguments += " 0";
-                process.WindowStyle = ProcessWindowStyle.Hidden;
+                    startInfo.Arguments += " 0";
+                startInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 if (elevated)
                 {
-                    process.Verb = "runas";
-                    process.Arguments += " true";
+                    startInfo.Verb = "runas";
+                    startInfo.Arguments += " true";
                 }
                 else
-                    process.Arguments += " false";
-                process.Arguments += " \"" + LocalDir + "\"";
-                mScStarter = Process.Start(process);
+                    startInfo.Arguments += " false";
+                startInfo.Arguments += " \"" + localDir + "\"";
+                mScStarter = Process.Start(startInfo);
                 return true;
             }
             catch (Exception e)

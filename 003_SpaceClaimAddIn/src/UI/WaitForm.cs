@@ -94,23 +94,23 @@ public class WaitForm : Form
 
     private void InitializeComponent()
     {
-        this.pictureBox1 = new System.Windows.Forms.PictureBox();
+        this.mLoadingPictureBox = new System.Windows.Forms.PictureBox();
         this.mTextLabel = new System.Windows.Forms.Label();
         this.mCancelButton = new System.Windows.Forms.Button();
         this.mFileNameLabel = new System.Windows.Forms.Label();
-        ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+        ((System.ComponentModel.ISupportInitialize)(this.mLoadingPictureBox)).BeginInit();
         this.SuspendLayout();
         // 
-        // pictureBox1
+        // mLoadingPictureBox
         // 
-        this.pictureBox1.Image = global::SpaceClaimAddIn.Properties.Resources.LoadImg;
-        this.pictureBox1.InitialImage = global::SpaceClaimAddIn.Properties.Resources.LoadImg;
-        this.pictureBox1.Location = new System.Drawing.Point(12, 12);
-        this.pictureBox1.Name = "pictureBox1";
-        this.pictureBox1.Size = new System.Drawing.Size(69, 62);
-        this.pictureBox1.SizeMode = System.Windows.Forms.PictureBoxSizeMode.CenterImage;
-        this.pictureBox1.TabIndex = 0;
-        this.pictureBox1.TabStop = false;
+        this.mLoadingPictureBox.Image = global::SpaceClaimAddIn.Properties.Resources.LoadImg;
+        this.mLoadingPictureBox.InitialImage = global::SpaceClaimAddIn.Properties.Resources.LoadImg;
+        this.mLoadingPictureBox.Location = new System.Drawing.Point(12, 12);
+        this.mLoadingPictureBox.Name = "mLoadingPictureBox";
+        this.mLoadingPictureBox.Size = new System.Drawing.Size(69, 62);
+        this.mLoadingPictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.CenterImage;
+        this.mLoadingPictureBox.TabIndex = 0;
+        this.mLoadingPictureBox.TabStop = false;
         // 
         // mTextLabel
         // 
@@ -148,7 +148,7 @@ public class WaitForm : Form
         this.Controls.Add(this.mFileNameLabel);
         this.Controls.Add(this.mCancelButton);
         this.Controls.Add(this.mTextLabel);
-        this.Controls.Add(this.pictureBox1);
+        this.Controls.Add(this.mLoadingPictureBox);
         this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
         this.MaximizeBox = false;
         this.MinimizeBox = false;
@@ -160,14 +160,14 @@ public class WaitForm : Form
         this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.OnWaitForm_FormClosed);
         this.Load += new System.EventHandler(this.OnWaitForm_Load);
         this.Shown += new System.EventHandler(this.WaitForm_Shown);
-        ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+        ((System.ComponentModel.ISupportInitialize)(this.mLoadingPictureBox)).EndInit();
         this.ResumeLayout(false);
         this.PerformLayout();
 
     }
 
     private System.ComponentModel.IContainer components;
-    private System.Windows.Forms.PictureBox pictureBox1;
+    private System.Windows.Forms.PictureBox mLoadingPictureBox;
     private System.Windows.Forms.Label mTextLabel;
     private System.Windows.Forms.Button mCancelButton;
     private System.Windows.Forms.Label mFileNameLabel;

@@ -52,9 +52,9 @@ namespace SpaceClaimAddIn.Server.SharePoint
                
         }
 
-        private static bool isServerFile(File fold)
+        private static bool isServerFile(File file)
         {
-            return fold.ToListItem() != null;
+            return file.ToListItem() != null;
         }
        
     }
