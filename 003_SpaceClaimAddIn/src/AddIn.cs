@@ -340,7 +340,6 @@ namespace SpaceClaimAddIn
         protected override void OnExecute(Command command, SpaceClaim.Api.V9.ExecutionContext context, Rectangle buttonRect)
         {
             WaitFormHelper _waitDialog = new WaitFormHelper();
-            FileStream FileStream = null;
             try
             {
                 SpaceClaimAddIn addin = SpaceClaimAddIn.Addin;
@@ -362,9 +361,9 @@ namespace SpaceClaimAddIn
                     
                     mTargetFileName = workspaceForm.ResultFileName;
 
-                    mTargetServer = (workspaceForm.ResultServer);
+                    mTargetServer = workspaceForm.ResultServer;
 
-                    mTargetFolder = (Extensions.GetLocalPath(workspaceForm.ResultFolder));
+                    mTargetFolder = Extensions.GetLocalPath(workspaceForm.ResultFolder);
 
                     mSourceFolder = DocumentHelper.GetPathSafe(addin.ActiveDoc).Substring(0, DocumentHelper.GetPathSafe(addin.ActiveDoc).Length - Path.GetFileName(DocumentHelper.GetPathSafe(addin.ActiveDoc)).Length);
 
@@ -405,8 +404,6 @@ namespace SpaceClaimAddIn
             finally
             {
                 _waitDialog.Stop();
-                if (FileStream != null)
-                    FileStream.Close();
             }
         }
 

@@ -191,7 +191,7 @@ namespace SpaceClaimAddIn
             get
             {
                 // Gives <ApplicationData>\SpaceClaimAddIn\Settings.xml for the current user.
-                return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + SETTINGS_FILENAME;;
+                return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + SETTINGS_FILENAME;
             }
         }
         #endregion

@@ -21,7 +21,7 @@ namespace SpaceClaimAddIn
     {
         #region private fields
 
-        new public const string CommandName = "SpaceClaimAddIn.CheckInOperation";
+        public const string CommandName = "SpaceClaimAddIn.CheckInOperation";
 
         List<Document> mDocumentsToDelete = new List<Document>();
         #endregion

@@ -96,7 +96,7 @@ namespace SpaceClaimAddIn
 
     internal class ServerSettingsCollection : List<ServerSettings>
     {
-        public new ServerSettings this[string key] 
+        public ServerSettings this[string key] 
         {
             get
             {

@@ -368,7 +368,7 @@ namespace SpaceClaimAddIn
             foreach (var server in mServerList.Items)
             {
                 if (serverTextBox.Text.Equals(server.ToString(), StringComparison.OrdinalIgnoreCase)
-                    && (server != (object)activeServer))
+                    && (server != activeServer))
                 {
                     MessageBox.Show(Properties.Resources.SettingsForm_ErrorServerAlreadyExists,
                                         Properties.Resources.Addin_MsgBoxTitle,

@@ -293,7 +293,7 @@ namespace SpaceClaimAddIn
             }
         }
 
-        #region #region Ribbon Commands Events Handlers
+        #region Ribbon Commands Events Handlers
         private void onConnect(object sender, CommandExecutingEventArgs args)
         {
             if (mConnectingToServer)
@@ -392,7 +392,7 @@ namespace SpaceClaimAddIn
         }
         #endregion
 
-        #region  #region Ribbon Commands Updaters
+        #region Ribbon Commands Updaters
 
         private void mConnectCmd_Updating(object sender, EventArgs e)
         {
@@ -444,7 +444,7 @@ namespace SpaceClaimAddIn
         private void updateGetLatestVersionCmd(Document activeDocument, IServer activeServer, IFileStatus status)
         {
             if (status.Access == AccessType.Online &&
-                ((status.Version != 0) || (activeDocument != null) && activeDocument.IsModified))
+                ((status.Version != VersionType.LatestVersion) || (activeDocument != null) && activeDocument.IsModified))
                 mGetLatestCmd.IsEnabled = true;
             else
                 mGetLatestCmd.IsEnabled = false;
@@ -453,7 +453,7 @@ namespace SpaceClaimAddIn
         {
             if ((status.Access == AccessType.Online) &&
                 (status.CheckedOut != CheckedOutType.CheckedOutByOther) &&
-                ((status.Version != 0) || (activeDocument != null) && activeDocument.IsModified))
+                ((status.Version != VersionType.LatestVersion) || (activeDocument != null) && activeDocument.IsModified))
                 mUploadCmd.IsEnabled = true;
             else
                 mUploadCmd.IsEnabled = false;
@@ -572,7 +572,7 @@ namespace SpaceClaimAddIn
 
         #region Helper Routines
 
-        #region #region Ribbon Statuses Update
+        #region Ribbon Statuses Update
 
         private void resetStatusesWorker()
         {

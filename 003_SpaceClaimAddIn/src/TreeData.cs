@@ -6,7 +6,6 @@ using SpaceClaimAddIn.Server;
 using SpaceClaimAddIn.UI;
 using Utils;
 using Utils.SpaceClaimDocument;
-using DocumentHelper = SpaceClaimAddIn.DocumentHelper;
 using FileStatus = SpaceClaimAddIn.Server.SharePoint.FileStatus;
 
 namespace SpaceClaimAddIn

@@ -148,8 +148,7 @@ namespace SpaceClaimAddIn.OpenDocument
             //grep expexted file name
             var expectedName = Path.GetFileNameWithoutExtension(EXE_NAME.ToLower());
             //sometimes process name contains version in it, thus just check if process name contains expexted name
-            var result = (!processName.Contains(expectedName));
-            return result;
+            return !processName.Contains(expectedName);
         }
 
         private void processFile(string[] possiblePaths, string localPath, FileClient fileClient, int ieWindowHandle)

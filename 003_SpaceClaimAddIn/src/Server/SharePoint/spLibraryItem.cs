@@ -26,7 +26,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
         {
             get 
             {
-                return string.IsNullOrEmpty(Item["File_x0020_Size"].ToString());
+                return string.IsNullOrEmpty(Item[spUtils.FILE_SIZE].ToString());
             }
         }
 

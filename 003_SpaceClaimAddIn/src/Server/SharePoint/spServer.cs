@@ -126,7 +126,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
                     return Context.Credentials as NetworkCredential;
                 else
                 {
-                    var credential = (NetworkCredential)CredentialCache.DefaultCredentials.GetCredential(new Uri(Context.Url), "Basic");
+                    var credential = CredentialCache.DefaultCredentials.GetCredential(new Uri(Context.Url), "Basic");
                     credential.UserName = Environment.UserName;
                     return credential;
                 }
