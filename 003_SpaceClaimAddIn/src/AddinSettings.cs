@@ -207,7 +207,7 @@ namespace SpaceClaimAddIn
         [DataMemberAttribute]
         private ServerSettingsCollection mServersSettings = new ServerSettingsCollection();
 
-        // Last element taht was selected. Server location or draft folder path.
+        // Last element that was selected. Server location or draft folder path.
         [DataMemberAttribute]
         private string mLastDisplayedServer;
         #endregion

@@ -15,7 +15,7 @@ using FileNotFoundException = SpaceClaimAddIn.Server.FileNotFoundException;
 namespace SpaceClaimAddIn
 {
     /// <summary>
-    /// Check in operation capsure class
+    /// Check in operation capsule class
     /// </summary>
     class CheckInOperationCapsule: CommandCapsule
     {
@@ -139,7 +139,7 @@ namespace SpaceClaimAddIn
         #region private methods
 
         /// <summary>
-        /// Perofms CheckIn operation
+        /// Performs CheckIn operation
         /// </summary>
         /// <param name="rootNode">root node of the check-in tree</param>
         /// <param name="comments">user comments</param>
@@ -187,7 +187,7 @@ namespace SpaceClaimAddIn
                 }
             }
             
-            //checkIn current documet
+            //checkIn current document
             string SaveAsTo = string.Empty;
             Stream fileStream = null;
 

@@ -47,7 +47,7 @@ namespace SpaceClaimAddIn
                     mSelectedResolution = ConflictResolution.UpdateWithLocalVersion;
                     break;
                 default:
-                    Log.WriteLog("Unknown swith - case statement");
+                    Log.WriteLog("Unknown switch - case statement");
                     break;
             }
             
@@ -63,7 +63,7 @@ namespace SpaceClaimAddIn
         }
 
         /// <summary>
-        /// Currently selected resoluton for the conflict
+        /// Currently selected resolution for the conflict
         /// </summary>
         public ConflictResolution SelectedResolution
         {
@@ -74,7 +74,7 @@ namespace SpaceClaimAddIn
         }
 
         /// <summary>
-        /// Available resolutions fot this conflict
+        /// Available resolutions for this conflict
         /// </summary>
         public List<ConflictResolution> Resolutions
         {
@@ -98,7 +98,7 @@ namespace SpaceClaimAddIn
         }
 
         /// <summary>
-        /// Sets resolution for the given cinflict
+        /// Sets resolution for the given conflict
         /// </summary>
         public bool SetResolution(ConflictResolution resolution)
         {

@@ -134,7 +134,7 @@ namespace SpaceClaimAddIn
 
                 if (output.Length < length)
                 {
-                    Log.Trace("Something went wrong. getFirstLevelParents outpul length is lesser than input");
+                    Log.Trace("Something went wrong. getFirstLevelParents output length is lesser than input");
                 }
 
                 if (k == 100)
@@ -149,7 +149,7 @@ namespace SpaceClaimAddIn
         }
 
         /// <summary>
-        /// Reopens doucments
+        /// Reopens documents
         /// </summary>
         /// <param name="documents">documents to reopen</param>
         /// <param name="docToActivate">documents to activate</param>
@@ -321,7 +321,7 @@ namespace SpaceClaimAddIn
 
         /// <summary>
         /// Gets reference to all documents:
-        /// a) directly refrerenced by the document
+        /// a) directly referenced by the document
         /// b) referenced transitively
         /// </summary>
         /// <param name="doc">document to get all references for</param>

@@ -686,7 +686,7 @@ namespace SpaceClaimAddIn
             }
             catch (Exception ex)
             {
-                Log.Trace("Failed to update product settigns");
+                Log.Trace("Failed to update product settings");
                 Log.Trace(ex);
             }
         }

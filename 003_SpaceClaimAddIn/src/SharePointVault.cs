@@ -49,7 +49,7 @@ namespace SpaceClaimAddIn {
         }
 
         /// <summary>
-        /// Obslete
+        /// Obsolete
         /// </summary>
         /// <param name="serverLocation"></param>
         /// <param name="userName"></param>

@@ -134,7 +134,7 @@ namespace SpaceClaimAddIn
         /// <param name="file">The root file.</param>
         /// <param name="waitDialog">The wait dialog.</param>
         /// <param name="affectedDocuments">Additional references, passed on to the dependencies.</param>
-        /// <returns>root node fo references tree</returns>
+        /// <returns>root node for references tree</returns>
         public static TreeData CreateGetLatestVersion(IFile file, WaitFormHelper waitDialog, SortedSet<string> affectedDocuments = null)
         {
             TreeData data;
@@ -212,7 +212,7 @@ namespace SpaceClaimAddIn
         /// <param name="file">The root file.</param>
         /// <param name="waitDialog">The wait dialog.</param>
         /// <param name="affectedDocuments">Additional references, passed on to the dependencies.</param>
-        /// <returns>root node fo references tree</returns>
+        /// <returns>root node for references tree</returns>
         public static TreeData CreateOpenFromSP(IFile file, WaitFormHelper waitDialog, SortedSet<string> affectedDocuments = null)
         {
             TreeData data;
@@ -567,7 +567,7 @@ namespace SpaceClaimAddIn
         /// <param name="targetFilename">The target file name, null for references.</param>
         /// <param name="waitDialog">The wait dialog.</param>
         /// <param name="affectedDocuments">Additional references, passed on to the dependencies.</param>
-        /// <returns>root node fo references tree</returns>
+        /// <returns>root node for references tree</returns>
         public static TreeData CreateSaveToSP(Document doc, IServer server, string targetDir, string targetFilename, WaitFormHelper waitDialog, SortedSet<string> affectedDocuments = null)
         {
             if (waitDialog.IsCanceled)

@@ -170,7 +170,7 @@ namespace SpaceClaimAddIn {
 			Addin.Vault.GetDocumentStatuses(statuses);
 		}
 		private System.Windows.Forms.TreeNode createFromDocument(SpaceClaim.Api.V9.Document doc) {
-			//quick abort of whole operetion if remove document is given -
+			//quick abort of whole operation if a removed document is given -
 			//can happen when new document is duplicated while underlying old one
 			//is still open but removed
 			if(doc.IsRemoved) mWorker.Abort();

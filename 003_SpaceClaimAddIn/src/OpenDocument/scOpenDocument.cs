@@ -145,9 +145,9 @@ namespace SpaceClaimAddIn.OpenDocument
         {
             //grep process name
             var processName = Process.GetCurrentProcess().ProcessName.ToLower();
-            //grep expexted file name
+            //grep expected file name
             var expectedName = Path.GetFileNameWithoutExtension(EXE_NAME.ToLower());
-            //sometimes process name contains version in it, thus just check if process name contains expexted name
+            //sometimes process name contains version in it, thus just check if process name contains expected name
             return !processName.Contains(expectedName);
         }
 

@@ -470,7 +470,7 @@ namespace SpaceClaimAddIn.UI
         /// </summary>
         private void AddCommentsBlock()
         {
-            int offset = 6; // standart offset: 6px
+            int offset = 6; // standard offset: 6px
 
             
             this.SuspendLayout();
@@ -1283,7 +1283,7 @@ namespace SpaceClaimAddIn.UI
         }
 
         /// <summary>
-        /// Description: Process main header checkbox events: toggling of checkbox always toggles everithing, If
+        /// Description: Process main header checkbox events: toggling of checkbox always toggles everything, If
         /// it was selected, it reverses to not selected on next click.
         /// </summary>
         private void OnMainCheckBoxHeaderClicked(bool target)
@@ -1318,7 +1318,7 @@ namespace SpaceClaimAddIn.UI
         }
 
         /// <summary>
-        /// Description: Process upload header checkbox events: toggling of checkbox always toggles everithing, If
+        /// Description: Process upload header checkbox events: toggling of checkbox always toggles everything, If
         /// it was selected, it reverses to not selected on next click.
         /// </summary>
         private void OnMainUploadHeaderClicked(bool target)
@@ -1329,7 +1329,7 @@ namespace SpaceClaimAddIn.UI
         }
 
         /// <summary>
-        /// Description: Process download header checkbox events: toggling of checkbox always toggles everithing, If
+        /// Description: Process download header checkbox events: toggling of checkbox always toggles everything, If
         /// it was selected, it reverses to not selected on next click.
         /// </summary>
         private void OnMainDownloadHeaderClicked(bool target)
@@ -1340,7 +1340,7 @@ namespace SpaceClaimAddIn.UI
         }
 
         /// <summary>
-        /// Description: Process remove local copy header checkbox events: toggling of checkbox always toggles everithing, If
+        /// Description: Process remove local copy header checkbox events: toggling of checkbox always toggles everything, If
         /// it was selected, it reverses to not selected on next click.
         /// </summary>
         private void OnMainRemoveLocalCopyHeaderClicked(bool target)
@@ -1351,7 +1351,7 @@ namespace SpaceClaimAddIn.UI
         }
 
         /// <summary>
-        /// Description: Process retain checkout header checkbox events: toggling of checkbox always toggles everithing, If
+        /// Description: Process retain checkout header checkbox events: toggling of checkbox always toggles everything, If
         /// it was selected, it reverses to not selected on next click.
         /// </summary>
         private void OnMainRetainCheckoutHeaderClicked(bool target)

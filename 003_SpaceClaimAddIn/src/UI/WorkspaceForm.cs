@@ -956,7 +956,7 @@ namespace SpaceClaimAddIn.UI
             this.Enabled = false;
             SynchronizeCapsule.ActiveServer = this.ResultServer;
             Addin.ExecuteCommandWithData("SpaceClaimAddIn.Synchronize", folderPath);
-            // after synchronization docs in hte current sketch workspace may be outdated
+            // after synchronization docs in the current sketch workspace may be outdated
             // we have to close and reopen them, so that user will work with actualized versions
             if (SynchronizeCapsule.DocumentsToRefresh != null)
             {

@@ -85,7 +85,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
         }
 
         /// <summary>
-        /// Documen Library can not  have any properties
+        /// Document Library can not have any properties
         /// </summary>
         /// <param name="name"></param>
         /// <param name="type"></param>
@@ -96,7 +96,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
         }
 
         /// <summary>
-        /// Documen Library can not  have any properties
+        /// Document Library can not have any properties
         /// </summary>
         /// <param name="property"></param>
         public void SetProperty(IProperty property)
@@ -105,7 +105,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
         }
 
         /// <summary>
-        /// Documen Library can not  have any properties
+        /// Document Library can not have any properties
         /// </summary>
         /// <param name="property"></param>
         public void SetProperty(scCustomProperty property)
@@ -114,7 +114,7 @@ namespace SpaceClaimAddIn.Server.SharePoint
         }
 
         /// <summary>
-        /// Documen Library can not  be converted to library item
+        /// Document Library can not be converted to library item
         /// </summary>
         public ILibraryItem ToLibraryItem()
         {
