@@ -611,7 +611,7 @@ namespace SpaceClaimAddIn
                     }
                     else
                     {
-                        var commonTargetDir = scDependency.ComobinePath(targetDir, target.RelativeTargetPath);
+                        var commonTargetDir = scDependency.CombinePath(targetDir, target.RelativeTargetPath);
                         if (!IsFolderInDraftFolder(server.GetLocalPath(), commonTargetDir))
                             childTargetDirResult = targetDir + System.IO.Path.GetFileName(DocumentHelper.GetPathSafe(dependency));
                         else

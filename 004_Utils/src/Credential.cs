@@ -36,7 +36,7 @@ namespace Utils
         [DllImport("credui.dll", CharSet = CharSet.Auto)]
         private static extern bool CredUnPackAuthenticationBuffer(int dwFlags, IntPtr pAuthBuffer, uint cbAuthBuffer,
             StringBuilder pszUserName, ref int pcchMaxUserName,
-            StringBuilder pszDomainName, ref int pcchMaxDomainame,
+            StringBuilder pszDomainName, ref int pcchMaxDomainName,
             StringBuilder pszPassword, ref int pcchMaxPassword);
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace Utils
         /// </summary>
         [DllImport("credui.dll", CharSet = CharSet.Auto)]
         private extern static int CredUIPromptForWindowsCredentials(
-            ref CREDUI_INFO notUsedHere,
+            ref CREDUI_INFO credUIInfo,
             int authError,
             ref uint authPackage,
             IntPtr InAuthBuffer,
@@ -62,7 +62,7 @@ namespace Utils
         /// </summary>
         [DllImport("credui", EntryPoint = "CredUIPromptForCredentialsW", CharSet = CharSet.Unicode)]
         private extern static ReturnCodes PromptForCredentials(
-            ref CREDUI_INFO creditUR,
+            ref CREDUI_INFO credUIInfo,
             string targetName,
             IntPtr reserved1,
             int iError,
@@ -85,7 +85,7 @@ namespace Utils
         /// Newer-system path. It shows the dialog, unpacks the returned buffer into user, domain
         /// and password, and builds a credential that includes the domain.
         /// </summary>
-        private static NetworkCredential GetCredentialsVistaAndUp(string serverName, IntPtr? parentWindow, bool showRememberMe, ref bool ckeckRememberMe)
+        private static NetworkCredential GetCredentialsVistaAndUp(string serverName, IntPtr? parentWindow, bool showRememberMe, ref bool checkRememberMe)
         {
             var credui = new CREDUI_INFO();
             // With no parent given, hwndParent stays zero and the dialog has no owner window.
@@ -103,9 +103,9 @@ namespace Utils
             uint outCredSize;
             // CREDUIWIN_GENERIC asks for a plain user name and password; the save check box is
             // added only on request.
-            Vista_FLAGS p = Vista_FLAGS.CREDUIWIN_GENERIC;
+            Vista_FLAGS flags = Vista_FLAGS.CREDUIWIN_GENERIC;
             if (showRememberMe)
-                p = p | Vista_FLAGS.CREDUIWIN_SHOW_SAVE_CHECK_BOX;
+                flags = flags | Vista_FLAGS.CREDUIWIN_SHOW_SAVE_CHECK_BOX;
             var result = CredUIPromptForWindowsCredentials(ref credui,
                                                            0,
                                                            ref authPackage,
@@ -113,8 +113,8 @@ namespace Utils
                                                            0,
                                                            out outCredBuffer,
                                                            out outCredSize,
-                                                           ref ckeckRememberMe,
-                                                           p);
+                                                           ref checkRememberMe,
+                                                           flags);
 
 
 
@@ -249,7 +249,7 @@ namespace Utils
         /// or native freeing is needed, and the credential carries only user name and password,
         /// with no domain.
         /// </summary>
-        private static NetworkCredential GetCredentialsXP(string serverName, IntPtr? parentWindow, bool showRememberMe, ref bool ckeckRememberMe)
+        private static NetworkCredential GetCredentialsXP(string serverName, IntPtr? parentWindow, bool showRememberMe, ref bool checkRememberMe)
         {
 
             var strUserName = new StringBuilder(100);
@@ -261,16 +261,15 @@ namespace Utils
             credui.pszMessageText = "";
             credui.cbSize = Marshal.SizeOf(credui);
 
-            XP_FLAGS p = XP_FLAGS.GENERIC_CREDENTIALS;
+            XP_FLAGS flags = XP_FLAGS.GENERIC_CREDENTIALS;
             if (showRememberMe)
-                p = p | XP_FLAGS.SHOW_SAVE_CHECK_BOX;
+                flags = flags | XP_FLAGS.SHOW_SAVE_CHECK_BOX;
             // The target name is a fixed string, and both text buffers are capped at 100
             // characters.
-            ReturnCodes result = PromptForCredentials(ref credui, "123", IntPtr.Zero, 0, strUserName, 100, strPassword, 100, ref ckeckRememberMe, p);
+            ReturnCodes result = PromptForCredentials(ref credui, "123", IntPtr.Zero, 0, strUserName, 100, strPassword, 100, ref checkRememberMe, flags);
             switch (result)
             {
-                // The literal 0 converts implicitly to the enum, so this case matches NO_ERROR.
-                case 0:
+                case ReturnCodes.NO_ERROR:
                     if (string.IsNullOrEmpty(strUserName.ToString()))
                         return null;
                     else
@@ -287,16 +286,16 @@ namespace Utils
         /// </summary>
         /// <param name="serverName">site name or server name</param>
         /// <param name="showRememberMe">whether to show the "Save credentials" check box</param>
-        /// <param name="ckeckRememberMe">determines whether the "Save credentials" check box is initially checked. On return, the parameter indicates whether user has requested to save the credentials.</param>
+        /// <param name="checkRememberMe">determines whether the "Save credentials" check box is initially checked. On return, the parameter indicates whether user has requested to save the credentials.</param>
         /// <param name="parentWindow">parent window pointer</param>
-        public static NetworkCredential GetCredentialsFromUser(string serverName, bool showRememberMe, ref bool ckeckRememberMe, IntPtr? parentWindow = null)
+        public static NetworkCredential GetCredentialsFromUser(string serverName, bool showRememberMe, ref bool checkRememberMe, IntPtr? parentWindow = null)
         {
             // Both paths share the same behaviour: null for an empty user name, and an exception
             // for cancel or error.
             if (isVistaOrHigher)
-                return GetCredentialsVistaAndUp(serverName, parentWindow, showRememberMe, ref ckeckRememberMe);
+                return GetCredentialsVistaAndUp(serverName, parentWindow, showRememberMe, ref checkRememberMe);
             else
-                return GetCredentialsXP(serverName, parentWindow, showRememberMe, ref ckeckRememberMe);
+                return GetCredentialsXP(serverName, parentWindow, showRememberMe, ref checkRememberMe);
         }
 
         /// <summary>
@@ -305,8 +304,8 @@ namespace Utils
         /// </summary>
         public static NetworkCredential GetCredentialsFromUser(string serverName, IntPtr? parentWindow = null)
         {
-            bool ckeckRememberMe = false;
-            return GetCredentialsFromUser(serverName, false, ref ckeckRememberMe, parentWindow ?? WinAPI.GetForegroundWindow());
+            bool checkRememberMe = false;
+            return GetCredentialsFromUser(serverName, false, ref checkRememberMe, parentWindow ?? WinAPI.GetForegroundWindow());
         }
 
         /// <summary>

@@ -81,7 +81,7 @@ namespace Utils
             mDetach = DetachEventsAttribute.GetMethodsFromInstance(instance).First();
         }
 
-        public void AtachEvents()
+        public void AttachEvents()
         {
             mAttach.Invoke(mInstance, null);
         }
@@ -107,7 +107,7 @@ namespace Utils
         public void Dispose()
         {
             // Each call reattaches by invoking the attach method on the same instance.
-            mWrapper.AtachEvents();
+            mWrapper.AttachEvents();
         }
     }
 

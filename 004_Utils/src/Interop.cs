@@ -25,10 +25,10 @@ namespace Utils
         public static System.Runtime.InteropServices.ComTypes.FILETIME ToFILETIME(this DateTime date)
         {
             System.Runtime.InteropServices.ComTypes.FILETIME result;
-            long hFT = date.ToFileTime();
+            long fileTimeValue = date.ToFileTime();
             // The low 32 bits go to dwLowDateTime and the upper 32 bits to dwHighDateTime.
-            result.dwLowDateTime = (int)(hFT & 0xFFFFFFFF);
-            result.dwHighDateTime = (int)(hFT >> 32);
+            result.dwLowDateTime = (int)(fileTimeValue & 0xFFFFFFFF);
+            result.dwHighDateTime = (int)(fileTimeValue >> 32);
             return result;
         }
 
@@ -36,8 +36,8 @@ namespace Utils
         {
             // The low half is cast to uint first, so a value with its top bit set, such as
             // 0x80000000, adds 2147483648 rather than a negative number.
-            long hFT2 = (((long)fileTime.dwHighDateTime) << 32) + (uint)fileTime.dwLowDateTime;
-            return DateTime.FromFileTime(hFT2);
+            long fileTimeValue = (((long)fileTime.dwHighDateTime) << 32) + (uint)fileTime.dwLowDateTime;
+            return DateTime.FromFileTime(fileTimeValue);
         }
     }
 }

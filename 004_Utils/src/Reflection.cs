@@ -24,11 +24,11 @@ namespace Utils
             {
                 var attributes = t.GetCustomAttributes(typeof(ProgIdAttribute), true);
 
-                            if (attributes != null && attributes.Any())
-                                return (attributes[0] as ProgIdAttribute).Value;
+                if (attributes != null && attributes.Any())
+                    return (attributes[0] as ProgIdAttribute).Value;
 
-                            if (!t.IsNotPublic)
-                                return t.FullName;
+                if (!t.IsNotPublic)
+                    return t.FullName;
             }
             catch (Exception e)
             {
@@ -38,10 +38,10 @@ namespace Utils
             return null;
         }
 
-        public static MethodInfo[] GetAttributedMethods<attribute>(object instance)
-            where attribute : Attribute
+        public static MethodInfo[] GetAttributedMethods<TAttribute>(object instance)
+            where TAttribute : Attribute
         {
-            return GetAttributedMethods<attribute>(instance.GetType());
+            return GetAttributedMethods<TAttribute>(instance.GetType());
         }
 
         /// <summary>
@@ -49,8 +49,8 @@ namespace Utils
         /// attribute must be declared on the method itself, because GetCustomAttributes is called
         /// with inherit set to false.
         /// </summary>
-        public static MethodInfo[] GetAttributedMethods<attribute>(Type type)
-            where attribute : Attribute
+        public static MethodInfo[] GetAttributedMethods<TAttribute>(Type type)
+            where TAttribute : Attribute
         {
             var methods = type.GetMethods(
                 BindingFlags.Public |
@@ -62,7 +62,7 @@ namespace Utils
 
             foreach (var method in methods)
                 if (method.GetCustomAttributes(
-                    typeof(attribute), false).Any()
+                    typeof(TAttribute), false).Any()
                     )
                     result.Add(method);
 

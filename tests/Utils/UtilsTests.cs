@@ -51,9 +51,9 @@ namespace Tests.Utils
         }
 
         [Fact]
-        public void ComobinePathResolvesParentFolders()
+        public void CombinePathResolvesParentFolders()
         {
-            Assert.Equal(S + "d" + S + "common" + S, scDependency.ComobinePath(S + "d" + S + "asm" + S, ".." + S + "common" + S));
+            Assert.Equal(S + "d" + S + "common" + S, scDependency.CombinePath(S + "d" + S + "asm" + S, ".." + S + "common" + S));
         }
     }
 

@@ -70,7 +70,7 @@ namespace Utils.SpaceClaimDocument
         /// Joins a folder and a relative folder path, resolving "..", into a folder path that ends
         /// with the directory separator.
         /// </summary>
-        public static string ComobinePath(string baseDir, string relativePath)
+        public static string CombinePath(string baseDir, string relativePath)
         {
             var result = new List<string>(split(baseDir));
             foreach (var part in split(relativePath))
