@@ -39,7 +39,7 @@ namespace Utils
                 SaveFile(source, savePath);
         }
 
-        public Stream OpenFile(string location, bool promptForCredetials = false, IntPtr? parentWindow = null)
+        public Stream OpenFile(string location, bool promptForCredentials = false, IntPtr? parentWindow = null)
         {
             Stream source = null;
             NetworkCredential usedCredentials = null;
@@ -52,7 +52,7 @@ namespace Utils
                     return source;
             }
 
-            if (promptForCredetials)
+            if (promptForCredentials)
             {
                 // The loop repeats until the file opens. Besides success, the only ways out are
                 // cancelling the dialog, which throws UserCanceledException, or a non-401 error.
@@ -148,7 +148,6 @@ namespace Utils
         public void UploadFile(string remotePath, Stream fileStream, System.Net.ICredentials credentials)
         {
             WebResponse response = null;
-            int fileSize = 0;
             try
             {
 
@@ -177,7 +176,6 @@ namespace Utils
                     {
                         requestStream.Write(buffer, 0, dataLength);
                         dataLength = fileStream.Read(buffer, 0, buffer.Length);
-                        fileSize += dataLength;
                     }
                 }
 

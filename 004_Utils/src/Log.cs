@@ -51,7 +51,6 @@ namespace Utils
 
         public static void WriteLog(string message)
         {
-            FileStream filestream = null;
             try
             {
                 if (!File.Exists(LOG_FILE_PATH))
@@ -69,8 +68,6 @@ namespace Utils
             }
             catch (Exception e)
             {
-                if (filestream != null)
-                    filestream.Close();
                 Trace("Unable to write log");
                 Trace(e);
             }

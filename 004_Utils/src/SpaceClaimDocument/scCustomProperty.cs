@@ -154,10 +154,9 @@ namespace Utils.SpaceClaimDocument
 
         private XElement generateXElementTemplate(string propertyName)
         {
-            // The namespace string is the same as scXmlNames.PROPERTIES_NAMESPACE.
             XElement result = new XElement(XName.Get(
                 scXmlNames.GetElementNameFromPropertyType(mType),
-                @"http://www.spaceclaim.com/designDocument/customProperties"
+                scXmlNames.PROPERTIES_NAMESPACE
                 ));
 
             // Each new property gets a newly generated random GUID as its id.
