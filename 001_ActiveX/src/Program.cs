@@ -63,7 +63,7 @@ namespace ActiveX
         }
         
         /// <summary>
-        /// Parse the input parameters: fileid[string], browser window handle [pointer], lastopendocumentprocesId[int]
+        /// Parse the input parameters: document URL [string], browser window handle [int], last ActiveX process id [int], elevated [bool], target folder or NoDirSelected [string]
         /// </summary>        
         private static Parameters parseParameters(string[] args)
         {                        
@@ -80,10 +80,10 @@ namespace ActiveX
 
             parms.FileLink = args[0];
 
-            var fileIdValue = 0;
-            if(int.TryParse(args[1], out fileIdValue))
+            var windowHandleValue = 0;
+            if(int.TryParse(args[1], out windowHandleValue))
             {
-                parms.IeWindowHandle = new IntPtr(fileIdValue);
+                parms.IeWindowHandle = new IntPtr(windowHandleValue);
             }
             else
             {
@@ -92,10 +92,10 @@ namespace ActiveX
 
             parms.LastProcess = getProcess(args[2]);
 
-            bool _isElevatedValue = false;
-            if (bool.TryParse(args[3], out _isElevatedValue))
+            bool isElevatedValue = false;
+            if (bool.TryParse(args[3], out isElevatedValue))
             {
-                parms.IsElevated = _isElevatedValue;
+                parms.IsElevated = isElevatedValue;
             }
             else
             {
@@ -103,7 +103,7 @@ namespace ActiveX
             }
 
             var selectedDirectory = args[4];
-            if(selectedDirectory == "NoDirSelected")
+            if(selectedDirectory == scOpenDocument.NoDirSelected)
             {
                 selectedDirectory = null;
             }
@@ -141,9 +141,9 @@ namespace ActiveX
         }
         private static bool IsActiveXProcess(this Process p)
         {
-            var proccessName = p.ProcessName.ToLower();
-            var activeXProcessName = Path.GetFileNameWithoutExtension("ActiveX.exe".ToLower());            
-            return proccessName.Contains(activeXProcessName);            
+            var processName = p.ProcessName.ToLower();
+            var activeXProcessName = Path.GetFileNameWithoutExtension(scOpenDocument.EXE_NAME.ToLower());            
+            return processName.Contains(activeXProcessName);            
         }       
     }    
     internal class Parameters
