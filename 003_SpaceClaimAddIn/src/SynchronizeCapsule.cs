@@ -137,7 +137,7 @@ namespace SpaceClaimAddIn
             //first stage analysis
             SynchAnalysisResult synchAnResult = AnalyzeContentForSynch(folderForSynch);
 
-            //analize of first stage result
+            //analysis of first stage result
             if (synchAnResult == SynchAnalysisResult.CancelledOnConflictsStage)
                return;
             else if (synchAnResult == SynchAnalysisResult.NothingToSynchronize)
@@ -566,7 +566,7 @@ namespace SpaceClaimAddIn
          if (string.IsNullOrEmpty(rootFolder))
             rootFolder = Addin.Settings.ServersSettings[ActiveServer.Name].DraftFolder;
 
-         //collect all items by type (collection only files - pathes)
+         //collect all items by type (collection only files - paths)
          List<string> localItems = new List<string>();
          if (Directory.Exists(rootFolder))
          {

@@ -646,7 +646,7 @@ namespace SpaceClaimAddIn.UI
             // add subitems screen
             mFileNameColumn = new DataGridTreeViewColumn();
 
-            // set custom header toggles everyting
+            // set custom header toggles everything
             DatagridViewExpandBoxHeaderCell checkBoxHeader = new DatagridViewExpandBoxHeaderCell();
             checkBoxHeader.OnCheckBoxClicked += OnMainExpandBoxHeaderClicked;
 
@@ -812,7 +812,7 @@ namespace SpaceClaimAddIn.UI
                     offsetX = 0;
                 }
 
-                // Resize datatreeview horizontally and/or vertically
+                // Resize the tree grid horizontally and/or vertically
                 mReferencesDataGridTreeView.Width += offsetX;
                 mReferencesDataGridTreeView.Height += offsetY;
 
@@ -822,7 +822,7 @@ namespace SpaceClaimAddIn.UI
                 mCancelButton.Left += offsetX;
                 mCancelButton.Top += offsetY;
                 
-                // move note icon and warning lable down
+                // move note icon and warning label down
                 mNoteIcon.Top += offsetY;
                 mNoteWarningsLabel.Top += offsetY;
 
@@ -911,12 +911,12 @@ namespace SpaceClaimAddIn.UI
             }
             mReferencesDataGridTreeView.Columns[STATUS_COLUMN_INDEX].Width = minWidth + 5;
 
-            // Dealed
+            // Handled
             e.Handled = true;
         }
 
         /// <summary>
-        /// Localize dialog for diferent genereation modes
+        /// Localize dialog for different generation modes
         /// </summary>
         /// <param name="dialogType"></param>
         private void LocalizeDialog(ReferencesDialogType dialogType)

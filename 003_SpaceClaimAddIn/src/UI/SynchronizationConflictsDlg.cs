@@ -216,7 +216,7 @@ namespace SpaceClaimAddIn.UI
         }
 
         /// <summary>
-        /// Cells value chandeg hnadler.
+        /// Cell value changed handler.
         /// Applied when action combobox value changed.
         /// </summary>
         /// <param name="sender"></param>
@@ -249,7 +249,7 @@ namespace SpaceClaimAddIn.UI
         }
 
         /// <summary>
-        /// Context menu opened hadler.
+        /// Context menu opened handler.
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -266,7 +266,7 @@ namespace SpaceClaimAddIn.UI
         }
 
         /// <summary>
-        /// Context meni item clicked handler.
+        /// Context menu item clicked handler.
         /// Ser cell value for all selected items.
         /// </summary>
         /// <param name="sender"></param>
