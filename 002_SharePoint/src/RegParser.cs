@@ -38,7 +38,7 @@ namespace SharePoint
         /// <summary>
         /// Convert console parameter to OperationType.
         /// </summary>
-        /// <param name="args">console paramters</param>
+        /// <param name="args">console parameters</param>
         /// <returns>Operation Type</returns>
         static OperationType getOperation(String[] args)
         {
@@ -84,7 +84,7 @@ namespace SharePoint
             // check if parser already exists.
             if(registeredParsers.ContainsKey(extension))
             {
-                // parser is already registed, show details.
+                // parser is already registered, show details.
                 System.Console.WriteLine("Parser found : " + registeredParsers[extension].ProgId);
 
                 // delete according to operation.
